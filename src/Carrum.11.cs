@@ -106,7 +106,7 @@ namespace Carrum
                 // phase 2 only once the sum passes 255, one update after alpha is clamped to 255.
                 int TheFade = Messages[Messages.Count - 1].FadeColour.A + 4;
                 if (TheFade > 255) { Messages[Messages.Count - 1].DisplayPhase = 2; }
-                Messages[Messages.Count - 1].FadeColour = new Color(255, 255, 255, (byte)MathHelper.Clamp(TheFade, 0, 255));
+                Messages[Messages.Count - 1].FadeColour = new Color(255, 255, 255, (int)MathHelper.Clamp(TheFade, 0, 255));
             }
 
             // If the message box is in the Fade-Out Final Phase,
@@ -117,7 +117,7 @@ namespace Carrum
                 Messages[Messages.Count - 1].Age = DateTime.Now - Messages[Messages.Count - 1].Born;
                 // Fade-out mirrors fade-in: 4 per update, removed once the sum drops below 0.
                 int TheFade = Messages[Messages.Count - 1].FadeColour.A - 4;
-                Messages[Messages.Count - 1].FadeColour = new Color(255, 255, 255, (byte)MathHelper.Clamp(TheFade, 0, 255));
+                Messages[Messages.Count - 1].FadeColour = new Color(255, 255, 255, (int)MathHelper.Clamp(TheFade, 0, 255));
                 if (TheFade < 0)
                 {
                     Messages.RemoveAt(Messages.Count - 1);

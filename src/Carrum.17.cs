@@ -13,7 +13,7 @@ namespace Carrum
     /// <summary>
     /// This is the main type for your game
     /// </summary>
-    public class Carrum : Microsoft.Xna.Framework.Game
+    public partial class Carrum : Microsoft.Xna.Framework.Game
     {
         
         /// <summary>

@@ -184,6 +184,8 @@ namespace Carrum
             graphics.PreferredBackBufferHeight = 1200;
             graphics.IsFullScreen = false;
             graphics.PreferMultiSampling = true;
+            // MonoGame asks for its highest sample count, which drivers refuse; 4 samples are widely available.
+            graphics.PreparingDeviceSettings += (sender, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
             // ApplyChanges runs in the constructor so the windowed, multisampled settings are in
             // force before the graphics device is first created.
             graphics.ApplyChanges();
