@@ -283,7 +283,8 @@ namespace Carrum
 
         /// <summary>
         /// Runs once per frame on the title screen. It keeps the previous pad states so a press
-        /// counts only on the frame A goes down.
+        /// counts only on the frame A is let go, as in the menus, which would otherwise take the
+        /// same press as a choice.
         /// </summary>
         protected void HandleTitleMode()
         {
@@ -306,7 +307,7 @@ namespace Carrum
             // same frame, the last one checked, Four, takes control.
             if (TitleMenAdded)
             {
-                if ((C1.Buttons.A == ButtonState.Pressed && L1.Buttons.A == ButtonState.Released))
+                if ((C1.Buttons.A == ButtonState.Released && L1.Buttons.A == ButtonState.Pressed))
                 {
                     ActiveController = PlayerIndex.One;
                     TitleMode = false;
@@ -314,7 +315,7 @@ namespace Carrum
                     SetPresence(GamerPresenceMode.AtMenu);
                 }
 
-                if ((C2.Buttons.A == ButtonState.Pressed && L2.Buttons.A == ButtonState.Released))
+                if ((C2.Buttons.A == ButtonState.Released && L2.Buttons.A == ButtonState.Pressed))
                 {
                     ActiveController = PlayerIndex.Two;
                     TitleMode = false;
@@ -322,7 +323,7 @@ namespace Carrum
                     SetPresence(GamerPresenceMode.AtMenu);
                 }
 
-                if ((C3.Buttons.A == ButtonState.Pressed && L3.Buttons.A == ButtonState.Released))
+                if ((C3.Buttons.A == ButtonState.Released && L3.Buttons.A == ButtonState.Pressed))
                 {
                     ActiveController = PlayerIndex.Three;
                     TitleMode = false;
@@ -330,7 +331,7 @@ namespace Carrum
                     SetPresence(GamerPresenceMode.AtMenu);
                 }
 
-                if ((C4.Buttons.A == ButtonState.Pressed && L4.Buttons.A == ButtonState.Released))
+                if ((C4.Buttons.A == ButtonState.Released && L4.Buttons.A == ButtonState.Pressed))
                 {
                     ActiveController = PlayerIndex.Four;
                     TitleMode = false;
