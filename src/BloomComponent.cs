@@ -19,7 +19,7 @@ namespace Carrum
         RenderTarget2D sceneTarget, brightTarget, blurTarget1, blurTarget2;
 
         // dest is cleared to the threshold, so this leaves max(scene - threshold, 0).
-        static readonly BlendState SubtractThreshold = new BlendState
+        readonly BlendState SubtractThreshold = new BlendState
         {
             ColorSourceBlend = Blend.One,
             ColorDestinationBlend = Blend.One,

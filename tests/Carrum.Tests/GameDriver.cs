@@ -12,17 +12,27 @@ namespace Carrum.Tests
     /// </summary>
     public sealed class GameDriver : IDisposable
     {
+        // MonoGame cannot bring OpenAL back once a game is disposed, so every game a test starts
+        // stays alive, and all of them share the same virtual pads.
+        static readonly System.Collections.Generic.List<Carrum> started = new System.Collections.Generic.List<Carrum>();
+        static VirtualPad firstPad, secondPad;
+
         public readonly Carrum Game;
         public readonly VirtualPad Pad;
         public readonly string SaveFolder;
+        readonly bool ownsSaveFolder;
 
-        public GameDriver(bool trial = true)
+        public GameDriver(bool trial = true, string saveFolder = null)
         {
-            SaveFolder = Path.Combine(Path.GetTempPath(), "carrum-tests-" + Guid.NewGuid().ToString("N"));
+            ownsSaveFolder = saveFolder == null;
+            SaveFolder = saveFolder ?? NewSaveFolder();
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveFolder);
             Guide.SimulateTrialMode = trial;
             Game = new Carrum();
-            Pad = new VirtualPad();
+            started.Add(Game);
+            if (firstPad == null) firstPad = new VirtualPad(1);
+            Pad = firstPad;
+            Pad.Reset();
             Frames(2);
         }
 
@@ -84,11 +94,76 @@ namespace Carrum.Tests
             if (!Until(() => Get<bool>("MainMenuMode") && !Get<bool>("TitleMode"), 60)) throw new TimeoutException("No main menu.");
         }
 
+        /// <summary>Main menu entry (0 1 Player ... 6 Quit), then A.</summary>
+        public void MenuEntry(int index)
+        {
+            while (Get<int>("MainMenuIndex") != index)
+                Press(VirtualPad.DPadDown);
+            Press(VirtualPad.A);
+        }
+
+        /// <summary>The highlighted item of the open dialog, then A.</summary>
+        public void Choose(int item)
+        {
+            var choice = Get<OptionList[]>("Choices")[Get<int>("CurrentChoiceIndex")];
+            while (choice.CurrItem != item)
+                Press(VirtualPad.DPadDown);
+            Press(VirtualPad.A);
+        }
+
+        /// <summary>1 Player against the CPU with the given game type (0 single frame, 1 first to 3, 2 23-point, 3 Time Attack).</summary>
+        public void StartOnePlayer(int gameType)
+        {
+            ToMainMenu();
+            MenuEntry(0);
+            Choose(gameType);
+            while (Get<int>("CurrentChoiceIndex") > -1)
+                Press(VirtualPad.A);
+            Frames(3);
+        }
+
+        public Player Player(int index) => (Player)List("Players")[index];
+
+        public System.Collections.Generic.List<CarrumMan> Men => Get<System.Collections.Generic.List<CarrumMan>>("CarrumMen");
+
+        public GameMode CurrentGame => Get<GameMode>("CurrentGame");
+
+        public GlobalOptions Options => Get<GlobalOptions>("GameOptions");
+
+        /// <summary>Takes a shot for a human: A to aim, A held for the given frames, let go; runs until the men stop.</summary>
+        public void Shoot(int holdFrames = 20)
+        {
+            Press(VirtualPad.A);
+            Pad.Set(VirtualPad.A, true);
+            Frames(holdFrames);
+            Pad.Set(VirtualPad.A, false);
+            Frames(3);
+            Until(() => !Get<bool>("MenMoving"), 1500);
+        }
+
+        public static string NewSaveFolder() => Path.Combine(Path.GetTempPath(), "carrum-tests-" + Guid.NewGuid().ToString("N"));
+
+        public string ConfigFile => Path.Combine(SaveFolder, "SavedGames", "Carrum", "Config.CFG");
+
+        /// <summary>A second controller, seen by the game as PlayerIndex.Two.</summary>
+        public VirtualPad SecondPad()
+        {
+            if (secondPad == null)
+            {
+                secondPad = new VirtualPad(2);
+                Frames(2);
+            }
+            secondPad.Reset();
+            return secondPad;
+        }
+
         public void Dispose()
         {
-            Game.Dispose();
+            Pad.Reset();
+            secondPad?.Reset();
             Guide.SimulateTrialMode = true;
-            try { Directory.Delete(SaveFolder, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+            if (ownsSaveFolder && Directory.Exists(SaveFolder))
+                Directory.Delete(SaveFolder, true);
         }
     }
 }

@@ -41,10 +41,15 @@ namespace Carrum.Tests
             joystick = SDL_JoystickOpen(index);
         }
 
-        public int Set(int button, bool down) => SDL_JoystickSetVirtualButton(joystick, button, (byte)(down ? 1 : 0));
-        [DllImport(Sdl)] public static extern IntPtr SDL_GetError();
-        public IntPtr Handle => joystick;
+        public void Set(int button, bool down) => SDL_JoystickSetVirtualButton(joystick, button, (byte)(down ? 1 : 0));
 
         public void Axis(int axis, short value) => SDL_JoystickSetVirtualAxis(joystick, axis, value);
+
+        /// <summary>Every button up, every stick and trigger at rest.</summary>
+        public void Reset()
+        {
+            for (int button = 0; button < 15; button++) Set(button, false);
+            for (int axis = 0; axis < 6; axis++) Axis(axis, 0);
+        }
     }
 }
