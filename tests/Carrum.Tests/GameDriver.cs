@@ -130,16 +130,52 @@ namespace Carrum.Tests
 
         public GlobalOptions Options => Get<GlobalOptions>("GameOptions");
 
-        /// <summary>Takes a shot for a human: A to aim, A held for the given frames, let go; runs until the men stop.</summary>
-        public void Shoot(int holdFrames = 20)
+        /// <summary>
+        /// Leaves on the board the striker, the queen if asked, one man of the first player's colour
+        /// (1) at the given spot and three men of colour 2 out of the way.
+        /// </summary>
+        public CarrumMan LayOut(Microsoft.Xna.Framework.Vector3 colourOneAt, bool keepQueen = false)
+        {
+            var men = Men;
+            CarrumMan one = men.Find(m => m.Type == 1);
+            var twos = men.FindAll(m => m.Type == 2).GetRange(0, 3);
+            men.RemoveAll(m => m.Type != 3 && !(keepQueen && m.Type == 0) && m != one && !twos.Contains(m));
+            one.Position = colourOneAt;
+            for (int i = 0; i < twos.Count; i++)
+                twos[i].Position = new Microsoft.Xna.Framework.Vector3(-60 + 40 * i, 0, -60);
+            Call("ResetPlayer", Get<int>("CurrentPlayer"));
+            return one;
+        }
+
+        /// <summary>Just inside the (87, 0, 87) pocket.</summary>
+        public static readonly Microsoft.Xna.Framework.Vector3 InPocket = new Microsoft.Xna.Framework.Vector3(86, 0, 86);
+
+        /// <summary>A to close the message on top.</summary>
+        public void AnswerMessage()
+        {
+            Until(() => List("Messages").Count > 0 && Get<System.Collections.Generic.List<MsgBox>>("Messages")[List("Messages").Count - 1].DisplayPhase == 2, 200);
+            Press(VirtualPad.A);
+            Frames(2);
+        }
+
+        /// <summary>
+        /// Takes a shot for a human: A to aim, A held for the given frames, let go; runs the given
+        /// step once the striker is away, then until the men stop.
+        /// </summary>
+        public void Shoot(int holdFrames = 20, Action whileMoving = null)
         {
             Press(VirtualPad.A);
             Pad.Set(VirtualPad.A, true);
             Frames(holdFrames);
             Pad.Set(VirtualPad.A, false);
-            Frames(3);
+            Until(() => Get<bool>("MenMoving"), 30);
+            whileMoving?.Invoke();
             Until(() => !Get<bool>("MenMoving"), 1500);
+            Frames(2);
         }
+
+        /// <summary>Puts the first man of colour 1 just inside a pocket.</summary>
+        public void PotColourOne() => Men.Find(m => m.Type == 1).Position = InPocket;
 
         public static string NewSaveFolder() => Path.Combine(Path.GetTempPath(), "carrum-tests-" + Guid.NewGuid().ToString("N"));
 
