@@ -195,6 +195,7 @@ namespace Carrum.Tests
 
         public void Dispose()
         {
+            Get<Microsoft.Xna.Framework.Net.NetworkSession>("GameSession")?.Dispose();
             Pad.Reset();
             secondPad?.Reset();
             Guide.SimulateTrialMode = true;
