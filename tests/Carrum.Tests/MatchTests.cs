@@ -172,5 +172,20 @@ namespace Carrum.Tests
                 Assert.Equal(6, picker.ChoicesExtIndex[5]);
             }
         }
+    
+        [Fact]
+        public void SpriteBatchesLeaveTheGamesOwnStateForThe3DPass()
+        {
+            using (var game = new GameDriver())
+            {
+                game.StartOnePlayer(0);
+                game.Frames(2);
+                var device = game.Game.GraphicsDevice;
+                Assert.True(device.DepthStencilState.DepthBufferEnable);
+                Assert.Equal(Microsoft.Xna.Framework.Graphics.Blend.SourceAlpha, device.BlendState.ColorSourceBlend);
+                Assert.Equal(Microsoft.Xna.Framework.Graphics.Blend.InverseSourceAlpha, device.BlendState.ColorDestinationBlend);
+                Assert.Empty(device.GetRenderTargets());
+            }
+        }
     }
 }

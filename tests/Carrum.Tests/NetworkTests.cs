@@ -127,5 +127,94 @@ namespace Carrum.Tests
                 Assert.True(game.Until(() => game.Men.Count == board.Count && game.Men[0].Position == board[0].Position + new Vector3(1, 0, 0), 60));
             }
         }
+    
+        static bool Pump(System.Func<bool> condition, params NetworkSession[] sessions)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                foreach (var session in sessions) session.Update();
+                System.Threading.Thread.Sleep(20);
+            }
+            return condition();
+        }
+
+        [Fact]
+        public void SessionEventsComeFromUpdateAndEveryGamerSeesTheSameSession()
+        {
+            using (var host = NetworkSession.Create(NetworkSessionType.SystemLink, 1, 2, 0, Players(2)))
+            {
+                var hostJoined = new List<NetworkGamer>();
+                host.GamerJoined += (sender, e) => hostJoined.Add(e.Gamer);
+                Assert.Empty(hostJoined);
+                host.Update();
+                Assert.True(hostJoined.Single().IsLocal && hostJoined.Single().IsHost);
+                Assert.Empty(NetworkSession.Find(NetworkSessionType.PlayerMatch, 1, null));
+
+                var guest = NetworkSession.Join(NetworkSession.Find(NetworkSessionType.SystemLink, 1, null)[0]);
+                var guestJoined = new List<NetworkGamer>();
+                guest.GamerJoined += (sender, e) => guestJoined.Add(e.Gamer);
+                guest.Update();
+                Assert.Equal(new[] { true, false }, guestJoined.Select(g => g.IsHost));
+                Assert.True(guestJoined[1].IsLocal);
+                Assert.True(Pump(() => host.AllGamers.Count == 2, host));
+                Assert.False(host.AllGamers[1].IsLocal);
+
+                guest.LocalGamers[0].IsReady = true;
+                host.LocalGamers[0].IsReady = true;
+                Assert.True(Pump(() => host.IsEveryoneReady && guest.IsEveryoneReady, host, guest));
+
+                int started = 0;
+                host.GameStarted += (sender, e) => started++;
+                guest.GameStarted += (sender, e) => started++;
+                host.StartGame();
+                Assert.True(Pump(() => started == 2, host, guest));
+                Assert.Equal(NetworkSessionState.Playing, guest.SessionState);
+
+                var writer = new PacketWriter();
+                writer.Write(42);
+                guest.LocalGamers[0].SendData(writer, SendDataOptions.ReliableInOrder);
+                Assert.Equal(0, writer.BaseStream.Length);
+                Assert.True(Pump(() => host.LocalGamers[0].IsDataAvailable && guest.LocalGamers[0].IsDataAvailable, host, guest));
+                var reader = new PacketReader();
+                host.LocalGamers[0].ReceiveData(reader, out NetworkGamer from);
+                Assert.Equal(42, reader.ReadInt32());
+                Assert.False(from.IsLocal);
+                guest.LocalGamers[0].ReceiveData(reader, out from);
+                Assert.True(from.IsLocal);
+
+                NetworkGamer left = null;
+                host.GamerLeft += (sender, e) => left = e.Gamer;
+                guest.Dispose();
+                guest.Dispose();
+                Assert.True(Pump(() => left != null, host));
+                Assert.Single(host.AllGamers);
+            }
+        }
+
+        [Fact]
+        public void HostLeavingEndsTheSessionOrHandsItOn()
+        {
+            var host = NetworkSession.Create(NetworkSessionType.SystemLink, 1, 2, 0, Players(2));
+            var guest = NetworkSession.Join(NetworkSession.Find(NetworkSessionType.SystemLink, 1, null)[0]);
+            bool ended = false;
+            guest.SessionEnded += (sender, e) => ended = true;
+            Pump(() => guest.AllGamers.Count == 2, host, guest);
+            host.Dispose();
+            Assert.True(Pump(() => ended, guest));
+            guest.Dispose();
+
+            host = NetworkSession.Create(NetworkSessionType.SystemLink, 1, 2, 0, Players(2));
+            host.AllowHostMigration = true;
+            guest = NetworkSession.Join(NetworkSession.Find(NetworkSessionType.SystemLink, 1, null)[0]);
+            HostChangedEventArgs changed = null;
+            guest.HostChanged += (sender, e) => changed = e;
+            Pump(() => guest.AllGamers.Count == 2, host, guest);
+            host.Dispose();
+            Assert.True(Pump(() => changed != null, guest));
+            Assert.True(changed.NewHost.IsLocal);
+            Assert.True(guest.IsHost);
+            Assert.Single(NetworkSession.Find(NetworkSessionType.SystemLink, 1, null));
+            guest.Dispose();
+        }
     }
 }
