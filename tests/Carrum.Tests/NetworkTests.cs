@@ -52,7 +52,10 @@ namespace Carrum.Tests
                     Assert.True(started);
                     Assert.Equal(NetworkSessionState.Playing, guest.SessionState);
 
-                    game.Shoot(5);
+                    bool ended = false;
+                    guest.GameEnded += (sender, e) => ended = true;
+                    game.LayOut(new Vector3(-70, 0, 20));
+                    game.Shoot(5, game.PotColourOne);
                     var reader = new PacketReader();
                     List<Vector3> last = null;
                     guest.Update();
@@ -72,10 +75,18 @@ namespace Carrum.Tests
                             reader.ReadInt32();
                         }
                     }
-                    Assert.Equal(game.Men.Select(m => m.Position).Take(last.Count - 1), last.Take(last.Count - 1));
+                    // The striker goes back to its spot after the last packet; the men agree.
+                    Assert.Equal(game.Men.Where(m => m.Type != 3).Select(m => m.Position), last.Take(last.Count - 1));
+
+                    Assert.True(game.Until(() => game.CurrentGame.LobbyMode, 100));
+                    Assert.False(game.CurrentGame.InProgress);
+                    Assert.Equal(1, game.Get<NetGameScoreBoard>("NetScores").Played);
+                    guest.Update();
+                    Assert.True(ended);
+                    Assert.Equal(NetworkSessionState.Lobby, guest.SessionState);
                 }
-                Assert.True(game.Until(() => game.Get<bool>("MainMenuMode"), 100));
-                Assert.Contains(game.Get<List<MsgBox>>("Messages"), m => m.Message.Contains("left"));
+                var rows = game.Get<OptionScreen>("Lobby").Rows;
+                Assert.True(game.Until(() => rows.Count == 1, 100));
             }
         }
 
