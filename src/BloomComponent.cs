@@ -7,7 +7,7 @@ namespace Carrum
     /// <summary>
     /// Makes the bright parts of the drawn frame glow. While visible it points the device at its own
     /// scene target before the game draws (in Update, which runs before every Draw); its Draw then
-    /// keeps what lies above the threshold, blurs it at half size and adds it over the frame on the
+    /// keeps what lies above the threshold, blurs it at quarter size and adds it over the frame on the
     /// back buffer. It works with render targets, SpriteBatch and blend states only, and leaves the
     /// device states as it found them.
     /// </summary>
@@ -28,6 +28,15 @@ namespace Carrum
             AlphaDestinationBlend = Blend.Zero,
         };
 
+        // Adds the source as it is, so the weighted taps of the blur sum up.
+        readonly BlendState AddAll = new BlendState
+        {
+            ColorSourceBlend = Blend.One,
+            ColorDestinationBlend = Blend.One,
+            AlphaSourceBlend = Blend.One,
+            AlphaDestinationBlend = Blend.One,
+        };
+
         public BloomComponent(Game game) : base(game)
         {
         }
@@ -38,7 +47,7 @@ namespace Carrum
             PresentationParameters pp = GraphicsDevice.PresentationParameters;
             sceneTarget = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false,
                 pp.BackBufferFormat, pp.DepthStencilFormat, pp.MultiSampleCount, RenderTargetUsage.DiscardContents);
-            int width = pp.BackBufferWidth / 2, height = pp.BackBufferHeight / 2;
+            int width = pp.BackBufferWidth / 4, height = pp.BackBufferHeight / 4;
             brightTarget = new RenderTarget2D(GraphicsDevice, width, height);
             blurTarget1 = new RenderTarget2D(GraphicsDevice, width, height);
             blurTarget2 = new RenderTarget2D(GraphicsDevice, width, height);
@@ -73,11 +82,11 @@ namespace Carrum
             GraphicsDevice.SetRenderTarget(blurTarget1);
             GraphicsDevice.Clear(Color.Transparent);
             for (int i = -reach; i <= reach; i++)
-                DrawFull(brightTarget, blurTarget1, BlendState.Additive, weight, new Vector2(i, 0));
+                DrawFull(brightTarget, blurTarget1, AddAll, weight, new Vector2(i, 0));
             GraphicsDevice.SetRenderTarget(blurTarget2);
             GraphicsDevice.Clear(Color.Transparent);
             for (int i = -reach; i <= reach; i++)
-                DrawFull(blurTarget1, blurTarget2, BlendState.Additive, weight, new Vector2(0, i));
+                DrawFull(blurTarget1, blurTarget2, AddAll, weight, new Vector2(0, i));
 
             // The frame, then the glow added over it.
             GraphicsDevice.SetRenderTarget(null);

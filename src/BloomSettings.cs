@@ -25,7 +25,7 @@ namespace Carrum
 
         public static BloomSettings[] PresetSettings =
         {
-            new BloomSettings("Default", 0.25f, 4, 1.0f, 1.0f),
+            new BloomSettings("Default", 0.25f, 2, 2.0f, 1.0f),
         };
     }
 }

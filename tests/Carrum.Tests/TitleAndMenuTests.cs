@@ -168,5 +168,24 @@ namespace Carrum.Tests
                 Assert.True(exited);
             }
         }
+    
+        [Fact]
+        public void FromTheMenuOnTheFrameIsDrawnThroughTheBloomAndItsTextGlows()
+        {
+            using (var game = new GameDriver())
+            {
+                game.Frames(3);
+                var bloom = game.Get<BloomComponent>("bloom");
+                Assert.False(bloom.Visible);
+                game.ToMainMenu();
+                game.Frames(3);
+                var glow = (Microsoft.Xna.Framework.Graphics.RenderTarget2D)typeof(BloomComponent)
+                    .GetField("blurTarget2", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(bloom);
+                var pixels = new Color[glow.Width * glow.Height];
+                glow.GetData(pixels);
+                Assert.Contains(pixels, p => p.R > 32);
+                Assert.Contains(pixels, p => p.R == 0);
+            }
+        }
     }
 }
