@@ -718,6 +718,7 @@ namespace Carrum
                             MainMenuMode = false;
                             // Marks the setup as resumable and saves which main menu it came from.
                             PreviousGameConfig.MenuMode = MainMenuIndex;
+                            PreviousGameConfig.Players = Players.Count;
                             PreviousGameConfig.Active = true;
                             ReRack();
 

@@ -98,6 +98,16 @@ namespace Carrum.Tests
                 game.Choose(2);
                 Assert.True(game.Get<bool>("MainMenuMode"));
                 Assert.Empty(game.List("Players"));
+
+                bool exited = false;
+                game.Game.Exiting += (sender, e) => exited = true;
+                game.MenuEntry(0);
+                game.Choose(0);
+                while (game.Get<int>("CurrentChoiceIndex") > -1)
+                    game.Press(VirtualPad.A);
+                game.Press(VirtualPad.Start);
+                game.Choose(3);
+                Assert.True(exited);
             }
         }
 

@@ -28,10 +28,12 @@ namespace Carrum.Tests
                 game.Press(VirtualPad.B);
                 Assert.Equal("Select Game", Open(game).Title);
                 game.Choose(1);
-                game.Choose(0);
+                game.Choose(1);
                 game.Choose(0);
                 game.Choose(1);
                 Assert.Equal(-1, game.Get<int>("CurrentChoiceIndex"));
+                var strikers = game.Get<Microsoft.Xna.Framework.Graphics.Model[]>("Strikers");
+                Assert.Same(strikers[1], game.Player(0).Striker);
                 Assert.Equal(5, game.CurrentGame.TotalFrames);
                 Assert.Same(game.Get<Microsoft.Xna.Framework.Graphics.Model[]>("Tables")[1], game.Get<Table>("GameTable").Board);
 
@@ -43,6 +45,7 @@ namespace Carrum.Tests
                 Assert.Equal(-1, game.Get<int>("CurrentChoiceIndex"));
                 Assert.False(game.Get<bool>("MainMenuMode"));
                 Assert.Equal(5, game.CurrentGame.TotalFrames);
+                Assert.Same(strikers[1], game.Player(0).Striker);
                 Assert.True(game.Player(1).IsAIPlayer);
             }
         }
