@@ -210,7 +210,8 @@ namespace Microsoft.Xna.Framework.Net
         readonly List<Member> members = new List<Member>();          // the session as the host keeps it (under sync)
         readonly List<NetworkGamer> allGamers = new List<NetworkGamer>();   // what the game sees, changed in Update
         readonly List<LocalNetworkGamer> localGamers = new List<LocalNetworkGamer>();
-        readonly ConcurrentQueue<Action> pending = new ConcurrentQueue<Action>();
+        // Waiting work in arrival order; data (true) is handed to the local gamers, the rest changes the session.
+        readonly ConcurrentQueue<(bool data, Action action)> pending = new ConcurrentQueue<(bool, Action)>();
         readonly NetworkSessionType type;
         readonly NetworkSessionProperties properties;
         Guid sessionId;
@@ -535,7 +536,7 @@ namespace Microsoft.Xna.Framework.Net
             {
                 byte[] payload = frame.Skip(1).ToArray();
                 Relay(peer.Id, payload, peer);
-                pending.Enqueue(() => Deliver(peer.Id, payload));
+                pending.Enqueue((true, () => Deliver(peer.Id, payload)));
             }
         }
 
@@ -547,14 +548,14 @@ namespace Microsoft.Xna.Framework.Net
                     ReadRoster(frame);
                     break;
                 case Start:
-                    pending.Enqueue(() => ChangeState(NetworkSessionState.Playing));
+                    pending.Enqueue((false, () => ChangeState(NetworkSessionState.Playing)));
                     break;
                 case End:
-                    pending.Enqueue(() => ChangeState(NetworkSessionState.Lobby));
+                    pending.Enqueue((false, () => ChangeState(NetworkSessionState.Lobby)));
                     break;
                 case Data:
                     byte[] payload = frame.Skip(2).ToArray();
-                    pending.Enqueue(() => Deliver(frame[1], payload));
+                    pending.Enqueue((true, () => Deliver(frame[1], payload)));
                     break;
             }
         }
@@ -569,14 +570,14 @@ namespace Microsoft.Xna.Framework.Net
             }
             else if (peer == hostPeer)
             {
-                pending.Enqueue(HostLost);
+                pending.Enqueue((false, HostLost));
             }
         }
 
         /// <summary>Sends data from a host's or client's local gamer to every gamer, the sender included.</summary>
         internal void Send(LocalNetworkGamer sender, byte[] payload)
         {
-            pending.Enqueue(() => Deliver(sender.Id, payload));
+            pending.Enqueue((true, () => Deliver(sender.Id, payload)));
             if (isHostMachine)
                 Relay(sender.Id, payload, null);
             else
@@ -625,7 +626,7 @@ namespace Microsoft.Xna.Framework.Net
                 peers = members.Where(m => m.Peer != null).Select(m => m.Peer).ToList();
             foreach (Peer peer in peers)
                 peer.Send(new[] { kind });
-            pending.Enqueue(() => ChangeState(state));
+            pending.Enqueue((false, () => ChangeState(state)));
         }
 
         void ChangeState(NetworkSessionState state)
@@ -640,9 +641,14 @@ namespace Microsoft.Xna.Framework.Net
         {
             if (IsDisposed) return;
             SyncGamers();
-            while (!IsDisposed && pending.TryDequeue(out Action action))
+            // A change of the session that came after data waits one Update, so the game reads
+            // that data first, as it arrived.
+            bool delivered = false;
+            while (!IsDisposed && pending.TryPeek(out var next) && !(delivered && !next.data))
             {
-                action();
+                pending.TryDequeue(out next);
+                delivered |= next.data;
+                next.action();
                 if (!IsDisposed) SyncGamers();
             }
         }
@@ -727,18 +733,18 @@ namespace Microsoft.Xna.Framework.Net
                         ReadRoster(peer.Receive());
                         peer.Client.ReceiveTimeout = 0;
                         hostPeer = peer;
-                            StartReading(peer);
+                        StartReading(peer);
                         return;
                     }
                     catch (Exception) { }
                 }
                 Thread.Sleep(200);
             }
-            pending.Enqueue(() =>
+            pending.Enqueue((false, () =>
             {
                 SessionState = NetworkSessionState.Ended;
                 SessionEnded?.Invoke(this, new NetworkSessionEndedEventArgs(NetworkSessionEndReason.Disconnected));
-            });
+            }));
         }
 
         /// <summary>Leaves the session; the host's leaving closes it for everyone. May be called twice.</summary>
