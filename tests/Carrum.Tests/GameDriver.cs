@@ -30,6 +30,8 @@ namespace Carrum.Tests
             Guide.SimulateTrialMode = trial;
             Game = new Carrum();
             started.Add(Game);
+            // The game seeds its random numbers from the clock; a fixed seed makes the CPU's play repeat.
+            Set("Rnd1", new Random(7));
             if (firstPad == null) firstPad = new VirtualPad(1);
             Pad = firstPad;
             Pad.Reset();

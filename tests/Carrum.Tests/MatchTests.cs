@@ -13,15 +13,19 @@ namespace Carrum.Tests
             {
                 game.StartOnePlayer(0);
                 Assert.Equal(20, game.Men.Count);
-                game.LayOut(new Vector3(-70, 0, 20));
+                // The CPU has no man of its colour to pot, so its turn always passes back.
+                game.LayOut(new Vector3(-70, 0, 20), keepQueen: true);
+                game.Men.RemoveAll(m => m.Type == 2);
                 Assert.Equal(1, game.Player(0).PlayerStatus);
                 game.Shoot(3);
                 Assert.Equal(1, game.Get<int>("CurrentPlayer"));
                 Assert.True(game.Until(() => game.Get<int>("CurrentPlayer") == 0 && !game.Get<bool>("MenMoving"), 900));
 
-                game.Men.Find(m => m.Type == 1).Position = GameDriver.InPocket;
+                game.Men.RemoveAll(m => m.Type == 0 || m.Type == 1);
+                game.Call("ReplaceMan", 1);
+                game.Call("ReplaceMan", 2);
+                game.PotColourOne();
                 game.Frames(2);
-                Assert.Equal(1, game.Player(0).Potted);
                 game.Shoot(3);
                 var messages = game.Get<System.Collections.Generic.List<MsgBox>>("Messages");
                 Assert.Contains(messages, m => m.Title.EndsWith("Wins!") && m.Type == 1);

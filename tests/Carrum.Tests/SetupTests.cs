@@ -106,7 +106,9 @@ namespace Carrum.Tests
                 Assert.Equal(new[] { 0, 1, 0, 1 }, Enumerable.Range(0, 4).Select(i => game.Player(i).TeamStatus));
                 Assert.Equal(new[] { 1, 2, 1, 2 }, Enumerable.Range(0, 4).Select(i => game.Player(i).ManColour));
 
-                game.LayOut(new Vector3(-70, 0, 20));
+                // The CPU of team 1 has no man of its colour left to pot, so its turn always passes on.
+                game.LayOut(new Vector3(-70, 0, 20), keepQueen: true);
+                game.Men.RemoveAll(m => m.Type == 2);
                 game.Shoot(3);
                 Assert.Equal(1, game.Get<int>("CurrentPlayer"));
                 Assert.True(game.Until(() => game.Get<int>("CurrentPlayer") == 2, 900));
