@@ -25,6 +25,12 @@ namespace Carrum.Tests
                 Assert.InRange(song, 1, 11);
                 Assert.Equal(song, game.Get<int>("LastSong"));
 
+                foreach (string name in new[] { "RollingGreen", "Chalk Dust Short", "Theme One", "I Love Fishing", "Somewhere In Time", "Supa Sniper", "ThisIsTheOne", "Glide", "Flow", "The Cat", "Sand", "Isolar" })
+                {
+                    MediaPlayer.Play(game.Game.Content.Load<Song>(@"Audio\" + name));
+                    Assert.Equal(MediaState.Playing, MediaPlayer.State);
+                }
+
                 var sounds = game.Get<SoundBank>("SoundBank1");
                 foreach (string cue in new[] { "ManHit", "PocketMan", "QueenCovered", "Foul", "Win", "ReRack", "Pot1", "Pot2", "Pot3", "Pot4", "Pot5", "Pot6", "Pot8", "Pot9", "Pot10" })
                     sounds.PlayCue(cue);
