@@ -7,7 +7,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Storage;
 
@@ -121,22 +121,9 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static void ShowGameInvite(PlayerIndex player, IEnumerable<Gamer> recipients) { }
 
-        public static IAsyncResult BeginShowStorageDeviceSelector(PlayerIndex player, AsyncCallback callback, object state)
-        {
-            var result = new CompletedResult(state);
-            callback?.Invoke(result);
-            return result;
-        }
+        /// <summary>Completes at once; EndShowStorageDeviceSelector gives the connected device.</summary>
+        public static IAsyncResult BeginShowStorageDeviceSelector(PlayerIndex player, AsyncCallback callback, object state) => Task.CompletedTask;
 
         public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result) => new StorageDevice();
-
-        class CompletedResult : IAsyncResult
-        {
-            public CompletedResult(object state) { AsyncState = state; }
-            public object AsyncState { get; }
-            public WaitHandle AsyncWaitHandle { get; } = new ManualResetEvent(true);
-            public bool CompletedSynchronously => true;
-            public bool IsCompleted => true;
-        }
     }
 }

@@ -79,9 +79,6 @@ namespace Carrum.Tests
         public object Call(string method, params object[] args) =>
             typeof(Carrum).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(Game, args);
 
-        public static T Get<T>(object target, string field) =>
-            (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-
         public IList List(string field) => Get<IList>(field);
 
         static FieldInfo Field(string name) =>
@@ -136,7 +133,7 @@ namespace Carrum.Tests
         /// Leaves on the board the striker, the queen if asked, one man of the first player's colour
         /// (1) at the given spot and three men of colour 2 out of the way.
         /// </summary>
-        public CarrumMan LayOut(Microsoft.Xna.Framework.Vector3 colourOneAt, bool keepQueen = false)
+        public void LayOut(Microsoft.Xna.Framework.Vector3 colourOneAt, bool keepQueen = false)
         {
             var men = Men;
             CarrumMan one = men.Find(m => m.Type == 1);
@@ -146,7 +143,6 @@ namespace Carrum.Tests
             for (int i = 0; i < twos.Count; i++)
                 twos[i].Position = new Microsoft.Xna.Framework.Vector3(-60 + 40 * i, 0, -60);
             Call("ResetPlayer", Get<int>("CurrentPlayer"));
-            return one;
         }
 
         /// <summary>Just inside the (87, 0, 87) pocket.</summary>
