@@ -51,11 +51,16 @@ namespace Carrum.Tests
                 Assert.Equal(19, game.Men.Count(m => m.Type != 3));
                 game.AnswerMessage();
 
+                // The CPU breaks the second frame; the player takes this shot instead, so no random
+                // CPU pot can change the tally.
+                game.Until(() => game.List("Messages").Count == 0, 200);
                 game.Player(0).RunningScore = 20;
+                game.Set("CurrentPlayer", 0);
                 game.LayOut(GameDriver.InPocket);
-                var messages = game.Get<System.Collections.Generic.List<MsgBox>>("Messages");
-                Assert.True(game.Until(() => messages.Any(m => m.Title.EndsWith("Wins!")), 900));
+                game.Frames(2);
+                game.Shoot(3);
                 Assert.Equal(23, game.Player(0).RunningScore);
+                Assert.Contains(game.Get<System.Collections.Generic.List<MsgBox>>("Messages"), m => m.Title.EndsWith("Wins!"));
             }
         }
 
