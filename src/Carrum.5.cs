@@ -418,11 +418,10 @@ namespace Carrum
             // Check to see if previous settings were stored
             if(PreviousGameConfig.Active == true)
             {
-                // "Previous settings" always sits at index 4. ListLength 4 only covers it when
-                // Time Attack fills index 3. Without Time Attack, index 3 is left unset, yet the
-                // range still reaches it.
-                NextChoice.Choices[4] = "Previous settings";
-                NextChoice.ListLength = 4;
+                // "Previous settings" is added one past the last game type: index 4 after Time
+                // Attack, index 3 without it.
+                NextChoice.ListLength++;
+                NextChoice.Choices[NextChoice.ListLength] = "Previous settings";
                 // Each extra row adds 40 pixels of height, so 280 becomes 320 when this entry is
                 // present.
                 NextChoice.Size = NextChoice.Size + new Vector2(0, 40);

@@ -397,7 +397,7 @@ namespace Carrum
                                 // the index decrement at the end of this block still lands on the
                                 // right next choice. This needs at least 5 choices and 2 players
                                 // in place.
-                                if (CurrChoice.CurrItem == 3)
+                                if (CurrChoice.Choices[CurrChoice.CurrItem] == "Time Attack")
                                 {
                                     //Time Attack, single player
                                     CurrentGame = new GameMode();
@@ -422,7 +422,7 @@ namespace Carrum
                                 // Setting CurrentChoiceIndex to 0 lets the decrement below reach
                                 // -1, which starts the game at once. Saved mode 4 (Time Attack) is
                                 // not rebuilt here, so CurrentGame stays as it was.
-                                if (CurrChoice.CurrItem == 4)
+                                if (CurrChoice.Choices[CurrChoice.CurrItem] == "Previous settings")
                                 {
                                     //Continue Past Game
                                     for (int pn = 0; pn < PreviousGameConfig.Players; pn++)

@@ -70,6 +70,16 @@ namespace Carrum.Tests
                 Assert.Equal(-1, game.Get<int>("CurrentChoiceIndex"));
                 Assert.Equal(PlayerIndex.One, game.Player(0).Controller);
 
+                // The kept setup is offered after the three game types, and gives back both seats.
+                game.Press(VirtualPad.Start);
+                game.Choose(2);
+                game.MenuEntry(1);
+                Assert.Equal(new[] { "Single Frame", "First to 3 Frames", "23-point game", "Previous settings" }, Open(game).Choices.Take(Open(game).ListLength + 1));
+                game.Choose(3);
+                Assert.Equal(-1, game.Get<int>("CurrentChoiceIndex"));
+                Assert.Equal(new[] { PlayerIndex.One, PlayerIndex.Two }, Enumerable.Range(0, 2).Select(i => game.Player(i).Controller));
+                Assert.False(game.Player(1).IsAIPlayer);
+
                 game.LayOut(new Vector3(-70, 0, 20));
                 game.Shoot(3);
                 Assert.Equal(1, game.Get<int>("CurrentPlayer"));
