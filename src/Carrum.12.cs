@@ -59,11 +59,10 @@ namespace Carrum
                 // held back for the first ten seconds of a new track.
                 SongTimer = DateTime.Now + new TimeSpan(0, 0, 10);
                 // Re-rolls until the pick differs from the last song, so the same track never
-                // plays twice in a row. Random.Next(1, 12) has an exclusive upper bound, so the
-                // pick is always 1 to 11 and the Isolar branch below is never reached.
+                // plays twice in a row. Random.Next(1, 13) picks 1 to 12, one for each song.
                 while (NextSong == LastSong)
                 {
-                    NextSong = Rnd1.Next(1, 12);
+                    NextSong = Rnd1.Next(1, 13);
                 }
                 if (NextSong == 1)
                 {

@@ -508,7 +508,7 @@ namespace Carrum
                         LiveItem.RowTitle = "Game " + Convert.ToString(GameCount);
                         // The LIVE description always uses the plural wording, whatever the slot
                         // count.
-                        LiveItem.RowDescription = "This game is hosted by " + game.HostGamertag + ".  There  are" + Convert.ToString(game.OpenPublicGamerSlots) + " available spaces,\n" + Convert.ToString(game.CurrentGamerCount) + " current players.";
+                        LiveItem.RowDescription = "This game is hosted by " + game.HostGamertag + ".  There are " + Convert.ToString(game.OpenPublicGamerSlots) + " available spaces,\n" + Convert.ToString(game.CurrentGamerCount) + " current players.";
                         LiveGames.Rows.Add(LiveItem);
                         LiveGames.ButtonStrip = Content.Load<Texture2D>("Sprites\\MasBox\\NetGameListControls");
                     }
