@@ -418,7 +418,8 @@ namespace Carrum
                                     TimeAttackActive = true;
 
                                 }
-                                // Restores strikers, AI flags and the table from the saved setup.
+                                // Restores strikers, AI flags, the table and the pads the seat
+                                // dialogs recorded (seats 2-4 outside 1 Player) from the saved setup.
                                 // Setting CurrentChoiceIndex to 0 lets the decrement below reach
                                 // -1, which starts the game at once. Saved mode 4 (Time Attack) is
                                 // not rebuilt here, so CurrentGame stays as it was.
@@ -432,6 +433,10 @@ namespace Carrum
                                         // striker and table indices.
                                         Players[pn].Striker = Strikers[PreviousGameConfig.Striker[pn]];
                                         Players[pn].IsAIPlayer = PreviousGameConfig.IsAIPlayer[pn];
+                                        if (pn > 0 && MainMenuIndex > 0)
+                                        {
+                                            Players[pn].Controller = PreviousGameConfig.Controller[pn];
+                                        }
                                     }
 
                                     GameTable.Board = Tables[PreviousGameConfig.Table];

@@ -116,6 +116,15 @@ namespace Carrum.Tests
                 Assert.Equal(new[] { 0, 1, 0, 1 }, Enumerable.Range(0, 4).Select(i => game.Player(i).TeamStatus));
                 Assert.Equal(new[] { 1, 2, 1, 2 }, Enumerable.Range(0, 4).Select(i => game.Player(i).ManColour));
 
+                // Pad One claimed every seat; Previous settings gives the seats back to it, not to pads Two to Four.
+                game.Press(VirtualPad.Start);
+                game.Choose(2);
+                game.MenuEntry(2);
+                game.Choose(3);
+                Assert.Equal(-1, game.Get<int>("CurrentChoiceIndex"));
+                Assert.All(Enumerable.Range(0, 4), i => Assert.Equal(PlayerIndex.One, game.Player(i).Controller));
+                Assert.Equal(new[] { false, true, true, true }, Enumerable.Range(0, 4).Select(i => game.Player(i).IsAIPlayer));
+
                 // The CPU of team 1 has no man of its colour left to pot, so its turn always passes on.
                 game.LayOut(new Vector3(-70, 0, 20), keepQueen: true);
                 game.Men.RemoveAll(m => m.Type == 2);
