@@ -146,15 +146,15 @@ namespace Carrum
                 if (CurrentGame.Type == 3)
                 {
                     // Type 3 is the single-player timed mode. It ends only when no blacks are
-                    // left, and that is the only place dtNow is set. The colour checks below may
-                    // also set gameOver, but they do not overwrite dtNow.
+                    // left, and that is the only place dtNow is set. Clearing the whites (fouls
+                    // here) does not end it, so every type 3 end has dtNow set.
                     if (blacksLeft == 0)
                     {
                         gameOver = true;
 						dtNow = DateTime.Now;
                     }
                 }
-                if (whitesLeft == 0 && blacksLeft != 0)
+                if (whitesLeft == 0 && blacksLeft != 0 && CurrentGame.Type != 3)
                 {
                     teamOut = 2;
                     teamIn = 1;

@@ -787,9 +787,9 @@ namespace Carrum
                                     return;
                                 }
 
-                                // TempStore refers to the same list as CarrumMen, so Clear empties
-                                // both and the count check below compares the list with itself.
-                                List<CarrumMan> TempStore = CarrumMen;
+                                // TempStore keeps a copy of the board, which is put back below if
+                                // the packet holds two or more men fewer.
+                                List<CarrumMan> TempStore = new List<CarrumMan>(CarrumMen);
                                 CarrumMan tempman = new CarrumMan();
                                 CarrumMen.Clear();
                                 for (int i = 0; i < MenCount; i++)

@@ -42,8 +42,9 @@ namespace Carrum
                     {
                         AIWaitUntil = DateTime.Now + new TimeSpan(0, 0, 4);
                         // Retries random placements until the striker overlaps no other piece. If
-                        // every offset collides, this loop never ends.
-                        while (!registered)
+                        // every offset collides, it gives up after 1000 tries and keeps the last.
+                        int tries = 0;
+                        while (!registered && tries++ < 1000)
                         {
                             Vector3 Default = AIPlayer.StrikerDefaultPosition;
                             Vector3 vdirection = Vector3.Zero;
@@ -158,7 +159,8 @@ namespace Carrum
                                     if (FinalDirection == Vector3.Zero)
                                     {
                                         registered = false;
-                                        while (!registered)
+                                        tries = 0;
+                                        while (!registered && tries++ < 1000)
                                         {
                                             Vector3 Default = AIPlayer.StrikerDefaultPosition;
                                             Vector3 vdirection = Vector3.Zero;

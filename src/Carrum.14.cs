@@ -39,6 +39,8 @@ namespace Carrum
                 if (CarrumMen[x].PocketCheck())
                 {
                     //  Yes.
+                    // Kept for the firework links below, as each RemoveAt resets x.
+                    int PottedIndex = x;
                     Vector2 ActScoreBarPosition = Vector2.Zero;
 
                     //  Work out where the pot will appear on the score bar
@@ -479,11 +481,11 @@ namespace Carrum
                 }
 
                 //  Any fireworks coming from that pot?
-                for (int i = 1; i < Fireworks.Count; i++)
+                for (int i = 0; i < Fireworks.Count; i++)
                 {
                     // Links from fireworks to piece indexes go stale once RemoveAt shifts the
                     // list, so this clears the link for this index.
-                    if (Fireworks[i].FromMan == x) { Fireworks[i].FromMan = -1; }
+                    if (Fireworks[i].FromMan == PottedIndex) { Fireworks[i].FromMan = -1; }
                 }
 
 
@@ -550,7 +552,9 @@ namespace Carrum
 
 
 
-
+                // The piece was removed and the rest moved down, so the pass starts again at
+                // index 0 and the piece that took its place is not skipped.
+                if (ManceCheckCompleted) { x = -1; }
             }
                 
             }
@@ -592,9 +596,7 @@ namespace Carrum
                             TutorialSlides.TransitionMode = 1;
                         }
                     }
-                    // This test requires IsAIPlayer while the enclosing test requires it to be
-                    // false.
-                    if ((Players[CurrentPlayer].Potted == 7) && (Players[CurrentPlayer].IsAIPlayer))
+                    if ((Players[CurrentPlayer].Potted == 7) && !Players[CurrentPlayer].IsAIPlayer)
                     {
                         if ((TutorialSlides.CurrentSlide != 20) && (TutorialSlides.TransitionMode != 3) && (TutorialSlides.TransitionMode != 4)) { TutorialSlides.TransitionMode = 3; }
                         if ((TutorialSlides.CurrentSlide != 20) && (TutorialSlides.TransitionMode == 4))
@@ -630,9 +632,10 @@ namespace Carrum
                 {
                     //  YES!  Display a firework!
                     InvokeFireworks(FlyingStar, CarrumMen[x].Position, 6);
-                    // The firework reads Position before the piece is removed.
+                    // The firework reads Position before the piece is removed. The pass starts
+                    // again at index 0 after the increment.
                     CarrumMen.RemoveAt(x);
-                    x = 0;
+                    x = -1;
                     SoundBank1.PlayCue("PocketMan");
                 }
             }

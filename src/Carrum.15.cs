@@ -574,11 +574,11 @@ namespace Carrum
         protected void UpdateControlDisplay()
         {
             //Add a button for dpad control
-            AButton = new Texture2D(GraphicsDevice, 10, 10);
-            YButton = new Texture2D(GraphicsDevice, 10, 10);
-            BButton = new Texture2D(GraphicsDevice, 10, 10);
-            LStick = new Texture2D(GraphicsDevice, 10, 10);
-            RStick = new Texture2D(GraphicsDevice, 10, 10);
+            AButton = BlankTexture;
+            YButton = BlankTexture;
+            BButton = BlankTexture;
+            LStick = BlankTexture;
+            RStick = BlankTexture;
 
             if (InReplayMode == true)
             {
@@ -590,7 +590,7 @@ namespace Carrum
                 if (Players[CurrentPlayer].PlayerStatus == 1)
                 {
                     AButton = Content.Load<Texture2D>(@"Sprites\AContinue");
-                    BButton = new Texture2D(GraphicsDevice, 10, 10);
+                    BButton = BlankTexture;
                     // The replay hint goes in the B slot and is shown only in local games
                     // (NetStatus 0) once a shot has been recorded.
                     if (CurrentGame.NetStatus == 0 && ReplayAvailable)
@@ -608,8 +608,8 @@ namespace Carrum
                 if (Players[CurrentPlayer].PlayerStatus == 3)
                 {
                     AButton = Content.Load<Texture2D>(@"Sprites\Fire");
-                    BButton = new Texture2D(GraphicsDevice, 10, 10);
-                    LStick = new Texture2D(GraphicsDevice, 10, 10);
+                    BButton = BlankTexture;
+                    LStick = BlankTexture;
                     RStick = Content.Load<Texture2D>(@"Sprites\MoveCamera");
                 }
             }

@@ -275,8 +275,10 @@ namespace Carrum
                 AIWaitUntil = DateTime.Now.Add(new TimeSpan(0, 0, 4));
 
                 bool found1 = false;
+                // Gives up after 1000 tries when every spot on the baseline is covered.
+                int tries = 0;
 
-                while (found1 == false)
+                while (found1 == false && tries++ < 1000)
                 {
                     Vector3 v1 = Players[player].StrikerDefaultPosition;
                     Vector3 v2 = Vector3.Zero;

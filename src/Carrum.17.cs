@@ -179,7 +179,7 @@ namespace Carrum
 
                                 // This blank 10×10 texture stays in use when none of the
                                 // conditions below supply a picture.
-                                Texture2D PImg = new Texture2D(GraphicsDevice, 10, 10);
+                                Texture2D PImg = BlankTexture;
                                 string PTag = "PLAYER " + Convert.ToString(CurrentPlayer + 1);
                                 if (Players[CurrentPlayer].SignInStatus == 1)
                                 {
@@ -246,7 +246,7 @@ namespace Carrum
                                     }
                                     spriteBatch.DrawString(Text1, "Time to beat:\n" + TATime + "\nSet by " + GameOptions.PotAllSetBy, new Vector2(TSA.X + TSA.Width - 275, TSA.Y + 42), Color.White);
                                 }
-                                Texture2D CurText = new Texture2D(GraphicsDevice, 10, 10);
+                                Texture2D CurText = BlankTexture;
                                 // Players 0 and 2 use the white indicator and players 1 and 3 use
                                 // the black one. MenSet 3 chooses the alternate pair only in local
                                 // games.
@@ -347,9 +347,7 @@ namespace Carrum
                                         spriteBatch.Draw(ScoreBoard, Players[1].ActiveScoreBarPosition + new Vector2(242, 0) - new Vector2(300, 0), Color.White);
                                         spriteBatch.Draw(ScoreBoard, Players[0].ActiveScoreBarPosition + new Vector2(250, 0), Color.White);
                                         spriteBatch.DrawString(Text1, Convert.ToString(Players[0].RunningScore), Players[0].ActiveScoreBarPosition + new Vector2(292, 8) - Cs, Color.White);
-                                        // The Cs2 terms cancel, so this text lands at the anchor
-                                        // plus (-24, 8) and is not centred like player 0's score.
-                                        spriteBatch.DrawString(Text1, Convert.ToString(Players[1].RunningScore), Cs2 + Players[1].ActiveScoreBarPosition + new Vector2(276, 8) - (new Vector2(300, 0) + Cs2), Color.White);
+                                        spriteBatch.DrawString(Text1, Convert.ToString(Players[1].RunningScore), Players[1].ActiveScoreBarPosition + new Vector2(276, 8) - (new Vector2(300, 0) + Cs2), Color.White);
                                     }
                                     spriteBatch.End();
                                     {
@@ -777,9 +775,8 @@ namespace Carrum
                     spriteBatch.DrawString(Text1, NetHosts.Title, new Vector2(NetHosts.Box.X + 18, NetHosts.Box.Y + 18), Color.White);
                     int RowY = NetHosts.Box.Y + 40;
                     int RowX = NetHosts.Box.X + 10;
-                    // The first row sits at Y + 40 + 2 × RowSpacing. Later rows use Y + 10 + RowC
-                    // × RowSpacing, so with a spacing of 30 the first two rows land at Y + 100 and
-                    // Y + 100.
+                    // Row n (from 0) sits at Y + 40 + (2 + n) × RowSpacing, so with a spacing of 30
+                    // the first two rows land at Y + 100 and Y + 130.
                     int RowC = 2;
                     RowY += RowC * NetHosts.RowSpacing;
                     foreach (OptionRow OR in NetHosts.Rows)
@@ -799,7 +796,7 @@ namespace Carrum
                         int Center = (int)(Text1.MeasureString(OR.RowOptions[OR.OptionSetting]).X / 2);
                         spriteBatch.DrawString(Text1, OR.RowOptions[OR.OptionSetting], new Vector2(RowX + (int)(NetHosts.Box.Width / 1.6) - Center, RowY + 2), Color.White);
                         RowC++;
-                        RowY = NetHosts.Box.Y + 10;
+                        RowY = NetHosts.Box.Y + 40;
                         RowY += RowC * NetHosts.RowSpacing;
 
                     }

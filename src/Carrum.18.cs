@@ -471,12 +471,12 @@ namespace Carrum
                             Player p = new Player();
                             if (Gamer.IsLocal == true)
                             { 
-                                // This rebuild loads the Striker2 model for everyone instead of
-                                // the per-seat Strikers used on join.
-                                p.Initialise(0, Content.Load<Model>("Models\\Striker2"), Vector3.Zero, 0f, ActiveController, 1, GraphicsDevice.Viewport.TitleSafeArea, 0, CurrentGame.NetStatus, false); }
+                                // The rebuild gives each seat its striker as the join does:
+                                // Strikers[3] for the host, the next ones for the others.
+                                p.Initialise(0, Strikers[3], Vector3.Zero, 0f, ActiveController, 1, GraphicsDevice.Viewport.TitleSafeArea, 0, CurrentGame.NetStatus, false); }
                             else
                             { 
-                                p.Initialise(0, Content.Load<Model>("Models\\Striker2"), Vector3.Zero, 0f, ActiveController, 1, GraphicsDevice.Viewport.TitleSafeArea, 0, 5, false);
+                                p.Initialise(0, Strikers[3], Vector3.Zero, 0f, ActiveController, 1, GraphicsDevice.Viewport.TitleSafeArea, 0, 5, false);
                             }
                             p.Profile = Gamer.GetProfile();
                             p.Tag = Gamer.Gamertag;
@@ -520,7 +520,7 @@ namespace Carrum
                                     StrikerControlStatus = 5;
                                 }
                             }
-                            p.Initialise(PlayerGameNo, Content.Load<Model>("Models\\Striker2"), Vector3.Zero, 0f, ActiveController, 2, GraphicsDevice.Viewport.TitleSafeArea, 0, StrikerControlStatus, false);
+                            p.Initialise(PlayerGameNo, Strikers[Players.Count + 3], Vector3.Zero, 0f, ActiveController, 2, GraphicsDevice.Viewport.TitleSafeArea, 0, StrikerControlStatus, false);
                             p.Profile = Gamer.GetProfile();
                             p.Tag = Gamer.Gamertag;
                             p.SignInStatus = 1;

@@ -127,6 +127,7 @@ namespace Carrum
             GameSession.GameStarted += new EventHandler<GameStartedEventArgs>(NetSession_GameStarted);
             GameSession.GameEnded += new EventHandler<GameEndedEventArgs>(NetSession_GameEnded);
             GameSession.SessionEnded += new EventHandler<NetworkSessionEndedEventArgs>(NetSession_SessionEnded);
+            GameSession.HostChanged += new EventHandler<HostChangedEventArgs>(NetSession_HostChanged);
 
             // The slot rules below handle only 2 or 4, so the joined session's MaxGamers decides
             // which branch applies.

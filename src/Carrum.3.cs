@@ -35,6 +35,9 @@ namespace Carrum
             PBarFull = Content.Load<Texture2D>(@"Sprites\power_bar_fullpower");
             Mainmenu = Content.Load<Texture2D>(@"Sprites\MainMenu");
             PlaceHolder = Content.Load<Texture2D>(@"Sprites\PlaceHolder");
+            // One blank 10x10 texture for every empty hint slot and picture, made once here
+            // rather than every frame.
+            BlankTexture = new Texture2D(GraphicsDevice, 10, 10);
             BonusBar = Content.Load<Texture2D>(@"Sprites\BonusBar");
             BigWhite = Content.Load<Texture2D>(@"Sprites\BigWhite");
             ManShadow = Content.Load<Model>(@"Models\ManShadow");

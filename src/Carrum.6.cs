@@ -111,9 +111,8 @@ namespace Carrum
                 // reflect the current session state.
                 Lobby.Rows.Clear();
                 
-                // This row object is reused when a player has no matching gamer in the session. In
-                // that case the previous player's row, or an empty row for the first player, is
-                // added again, so Lobby.Rows always has one entry per Player.
+                // A player with no matching gamer in the session gets an empty row, which is not
+                // drawn, so Lobby.Rows always has one entry per Player.
                 OptionRow NetGame = new OptionRow();
 
                 foreach (Player pPlayer in Players)
@@ -146,6 +145,7 @@ namespace Carrum
                         NetGame.RowDescription = pPlayer.Tag + " : " + pPlayer.Profile.Motto + "  (" + pPlayer.Profile.GamerZone + ")";
                         NetGame.Icon = pPlayer.Profile.GamerPicture;
                     }
+                    else NetGame = new OptionRow();
                     Lobby.Rows.Add(NetGame);
                 }
 
@@ -366,9 +366,9 @@ namespace Carrum
                                 player.IsReady = false;
                             }
 
-                            // The unready branch still sets IsNetGameReady to true and recomputes
-                            // FirstBreak, which mirrors the ready branch.
-                            Players[0].IsNetGameReady = true;
+                            // The unready branch clears IsNetGameReady and recomputes FirstBreak,
+                            // which mirrors the ready branch.
+                            Players[0].IsNetGameReady = false;
                             string HostName = GameSession.Host.Gamertag;
                             foreach (Player p in Players)
                             {
@@ -404,11 +404,10 @@ namespace Carrum
                     try
                     {
                         // This searches system-link sessions with one local gamer, filtered by the
-                        // properties set above. Any exception is swallowed, and AvailableSessions
-                        // then keeps whatever value it had before.
+                        // properties set above. If the search fails, no games are listed.
                         AvailableSessions = NetworkSession.Find(NetworkSessionType.SystemLink, 1, NetSessionProperties);
                     }
-                    catch { }
+                    catch { AvailableSessions = null; }
 
                     OptionScreen LanGames = new OptionScreen();
                     LanGames.Title = "Find a LAN game to join";
@@ -477,7 +476,7 @@ namespace Carrum
                         // GameSession first.
                         AvailableSessions = NetworkSession.Find(NetworkSessionType.PlayerMatch, 2, null);
                     }
-                    catch { }
+                    catch { AvailableSessions = null; }
 
                     OptionScreen LiveGames = new OptionScreen();
                     LiveGames.Title = "Find a LIVE! game to join";

@@ -139,6 +139,7 @@ namespace Carrum
                             }
                             catch
                             {
+                                AvailableSessions.Dispose();
                                 MsgBox msg = DefaultMsgBox;
                                 msg.Icon = Content.Load<Texture2D>(@"Sprites\MasBox\FoulIcon");
                                 msg.Title = "Can't find game";

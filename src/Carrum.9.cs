@@ -225,7 +225,7 @@ namespace Carrum
 				{
 					StorageDevice device = Guide.EndShowStorageDeviceSelector(result);
 
-					if (device.IsConnected)
+					if (device != null && device.IsConnected)
 					{
 						DoSaveGame(device);
 					}

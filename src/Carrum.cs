@@ -118,7 +118,7 @@ namespace Carrum
 
         Texture2D AButton, BButton, LStick, RStick, Mainmenu, ImpactStars, PlaceHolder,
             TitleScreen, PowerBar, FlyingStar, Queen, BadMove, PBarEmpty, PBarFull, AIPlayer, MusicIcon,
-            ScoreBoard, BonusBar, Filter, NagButton,YButton,BigWhite;
+            ScoreBoard, BonusBar, Filter, NagButton,YButton,BigWhite, BlankTexture;
 
         /// <summary>
         /// One entry per song, thirteen in all; NextSong and LastSong must stay below 13.

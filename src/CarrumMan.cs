@@ -119,9 +119,10 @@ namespace Carrum
             this.Velocity +=                Normal;
             Vector3 PosCross =              Vector3.Cross(this.Position, this.CollisionPosition);
             float RotRate =                 PosCross.Length() / (this.Position.Length() - this.CollisionPosition.Length());
-            // The two pieces gain equal and opposite spin.
-            this.RotationRate +=            (float)Math.Acos(RotRate);
-            ball.RotationRate -=            (float)Math.Acos(RotRate);
+            // The two pieces gain equal and opposite spin. The ratio is held to Acos's range of
+            // -1 to 1, so a spin is never NaN.
+            this.RotationRate +=            (float)Math.Acos(MathHelper.Clamp(RotRate, -1f, 1f));
+            ball.RotationRate -=            (float)Math.Acos(MathHelper.Clamp(RotRate, -1f, 1f));
         }
         /// <summary>
         /// True when the centre is within Radius of a pocket centre at (±87, 0, ±87). The distance
@@ -169,9 +170,8 @@ namespace Carrum
             {
                 this.Rotation +=        this.RotationRate * Elapsed;
                 Matrix Temp =           Matrix.Identity;
-                // Rotation advances by RotationRate * Elapsed, but Direction and Up turn by the
-                // full RotationRate each call.
-                Temp=                   Matrix.CreateRotationY(this.RotationRate);
+                // Direction and Up turn by the same RotationRate * Elapsed as Rotation.
+                Temp=                   Matrix.CreateRotationY(this.RotationRate * Elapsed);
                 this.Direction =        Vector3.TransformNormal(this.Direction, Temp);
                 this.Up =               Vector3.TransformNormal(this.Up, Temp);
             }

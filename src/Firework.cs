@@ -50,16 +50,16 @@ namespace Carrum
             // Each call adds an amount proportional to total age, so Zoom and Fade grow faster the
             // longer the particle lives.
             this.Zoom +=                this.ZoomRate / 10 * AgeMS;
-            // At 0 ms of age, or with a RotationRate of 0, the divisor is zero and float division
-            // gives infinity.
+            // At 0 ms of age, or with a RotationRate of 0, the divisor is zero, so the step is
+            // skipped rather than making Rotation infinite.
+            if (this.RotationRate * AgeMS != 0)
             this.Rotation +=            ((float)(Math.PI * 2) / (this.RotationRate * AgeMS));
             this.Fade +=                this.FadeRate * AgeMS;
             // Initialise never sets Fade, so it starts at 0 and grows by FadeRate * AgeMS per
             // call.
             this.CurrentColour =        this.Colour.ToVector3() / Fade;
-            // Age.Milliseconds / 1000 is integer division and always 0, so the offset counts whole
-            // seconds only: 2.7 s gives 2.
-            this.WorldPosition =        this.Origin + (this.Motion * (Age.Milliseconds / 1000 + Age.Seconds));
+            // The offset counts seconds with their fraction: 2.7 s gives 2.7.
+            this.WorldPosition =        this.Origin + (this.Motion * (Age.Milliseconds / 1000f + Age.Seconds));
         }
     }
 }

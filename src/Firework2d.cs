@@ -46,8 +46,8 @@ namespace Carrum
             this.Fade +=                    this.FadeRate * AgeMS;
             this.CurrentColour =            this.Colour.ToVector3() / Fade;
             // Position accumulates every call rather than being recomputed from a start point. The
-            // scale counts whole seconds only, so nothing moves during the first second.
-            this.ScreenPosition +=          this.Motion * (Age.Milliseconds / 1000 + Age.Seconds);
+            // scale counts seconds with their fraction, so the drift grows with age.
+            this.ScreenPosition +=          this.Motion * (Age.Milliseconds / 1000f + Age.Seconds);
         }
     }
 }

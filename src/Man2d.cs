@@ -72,23 +72,23 @@ namespace Carrum
         public void Update(GameTime gameTime)
         {
             float Elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            // Bounds are -500..2000 on X and -500..1800 on Y. Only velocity is reversed and the
-            // position is left where it is.
+            // Bounds are -500..2000 on X and -500..1800 on Y. Only velocity is turned back inwards
+            // and the position is left where it is.
             if (this.Position.X < (-500))
             {
-                this.Velocity.X = -(this.Velocity.X);
+                this.Velocity.X = Math.Abs(this.Velocity.X);
             }
             if (this.Position.X > 2000)
             {
-                this.Velocity.X = -(this.Velocity.X);
+                this.Velocity.X = -Math.Abs(this.Velocity.X);
             }
             if (this.Position.Y < (-500))
             {
-                this.Velocity.Y =           -(this.Velocity.Y);
+                this.Velocity.Y =           Math.Abs(this.Velocity.Y);
             }
             if (this.Position.Y > 1800)
             {
-                this.Velocity.Y = -(this.Velocity.Y);
+                this.Velocity.Y = -Math.Abs(this.Velocity.Y);
             }
             this.Velocity -= this.Velocity * this.Friction * Elapsed;
             // Speeds below Mass * Friction² snap to zero.

@@ -32,13 +32,14 @@ namespace Carrum
         {
             this.Age =                  DateTime.Now - this.Born;
             float AgeMS =               this.Age.Milliseconds + (this.Age.Seconds * 1000);
-            // The bounce zone is X in (-50, 50) and Y in (0, 50). Inside it, vertical velocity is
-            // reversed and cut to 88%, so -10 becomes 8.8.
+            // The bounce zone is X in (-50, 50) and Y in (0, 50). Moving into it, vertical
+            // velocity is reversed and cut to 88%, so 10 becomes -8.8.
             if (    (this.WorldPosition.X >  -50) 
                 && (this.WorldPosition.X <   50) 
                 && (this.WorldPosition.Y > - 50) 
                 && (this.WorldPosition.Y <   50)
-                && (this.WorldPosition.Y >    0))
+                && (this.WorldPosition.Y >    0)
+                && (this.Velocity.Y >         0))
             {
                 this.Velocity.Y *=      0.88f;
                 this.Velocity.Y =       -(this.Velocity.Y);
@@ -47,8 +48,9 @@ namespace Carrum
             // Velocity is in units per frame.
             this.Velocity +=            this.Acceleration * (float)gameTime.ElapsedGameTime.TotalSeconds;
             this.Zoom +=                this.ZoomRate / 10 * AgeMS;
-            // At 0 ms of age, or with a RotationRate of 0, the divisor is zero and float division
-            // gives infinity.
+            // At 0 ms of age, or with a RotationRate of 0, the divisor is zero, so the step is
+            // skipped rather than making Rotation infinite.
+            if (this.RotationRate * AgeMS != 0)
             this.Rotation +=            ((float)(Math.PI * 2) / (this.RotationRate * AgeMS));
             this.Fade +=                this.FadeRate * AgeMS;
             this.CurrentColour =        this.Colour.ToVector3() / Fade;

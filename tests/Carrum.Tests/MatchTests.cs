@@ -13,6 +13,10 @@ namespace Carrum.Tests
             {
                 game.StartOnePlayer(0);
                 Assert.Equal(20, game.Men.Count);
+                // An empty hint slot is one blank texture, not a new one every frame.
+                var blank = game.Get<Microsoft.Xna.Framework.Graphics.Texture2D>("BButton");
+                game.Frame();
+                Assert.Same(blank, game.Get<Microsoft.Xna.Framework.Graphics.Texture2D>("BButton"));
                 // The CPU has no man of its colour to pot, so its turn always passes back.
                 game.LayOut(new Vector3(-70, 0, 20), keepQueen: true);
                 game.Men.RemoveAll(m => m.Type == 2);
@@ -73,7 +77,19 @@ namespace Carrum.Tests
                 Assert.Equal(3, game.CurrentGame.Type);
                 Assert.Single(game.List("Players"));
                 Assert.True(game.Get<bool>("TimeAttackActive"));
-                game.LayOut(GameDriver.InPocket);
+                // Potting the last man of the other colour is a foul; the clock runs on through
+                // the next shot, as only the player's own colour ends the frame.
+                game.LayOut(new Vector3(-70, 0, 20));
+                game.Men.RemoveAll(m => m.Type == 2 && m != game.Men.FindLast(w => w.Type == 2));
+                game.Men.Find(m => m.Type == 2).Position = GameDriver.InPocket;
+                game.Frames(2);
+                game.Shoot(3);
+                game.AnswerMessage();
+                game.Shoot(3);
+                Assert.True(game.Get<bool>("TimeAttackActive"));
+                Assert.False(game.Options.TimeGold);
+
+                game.PotColourOne();
                 game.Frames(2);
                 game.Shoot(3);
                 Assert.False(game.Get<bool>("TimeAttackActive"));

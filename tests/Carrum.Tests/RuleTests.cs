@@ -32,6 +32,11 @@ namespace Carrum.Tests
             Assert.Equal(0, moving.Velocity.X, 3);
             Assert.Equal(10, resting.Velocity.X, 3);
             Assert.False(moving.Colliding(resting));
+            // Off the board's centre line the spin ratio leaves Acos's range.
+            var glancing = Man(new Vector3(0, 0, 20), new Vector3(10, 0, 0));
+            var struck = Man(new Vector3(7, 0, 20), Vector3.Zero);
+            glancing.ResolveCollision(struck, new List<CarrumMan> { glancing, struck }, 0.03f);
+            Assert.False(float.IsNaN(glancing.RotationRate) || float.IsNaN(struck.RotationRate));
 
             var rolling = Man(Vector3.Zero, new Vector3(0, 0, 100));
             rolling.Update(0.03f, 1, new List<CarrumMan> { rolling });
@@ -82,6 +87,23 @@ namespace Carrum.Tests
                 Assert.Equal(0, game.Player(0).OwingFromFouls);
                 Assert.Equal(0, game.Player(0).Potted);
                 Assert.Equal(1, game.Get<int>("CurrentPlayer"));
+
+                // Two men dropping at the front of the list both score in one pass.
+                var twos = game.Men.FindAll(m => m.Type == 2).GetRange(0, 2);
+                game.Men.RemoveAll(twos.Contains);
+                game.Men.InsertRange(0, twos);
+                twos.ForEach(m => m.Position = GameDriver.InPocket);
+                game.Call("HandlePockets");
+                Assert.Equal(3, game.Player(1).Potted);
+
+                // Men covering every spot of the CPU's baseline: its striker placement gives up
+                // instead of hanging.
+                var cpu = game.Player(1);
+                var along = cpu.TableSide % 2 == 0 ? Vector3.UnitX : Vector3.UnitZ;
+                var men = game.Men.FindAll(m => m.Type != 3);
+                for (int k = -4; k <= 4; k++)
+                    men[k + 4].Position = cpu.StrikerDefaultPosition + along * 10 * k;
+                Assert.True(System.Threading.Tasks.Task.Run(() => game.Call("ResetPlayer", 1)).Wait(20000));
             }
         }
 
