@@ -53,6 +53,29 @@ namespace Carrum.Tests
         }
 
         [Fact]
+        public void FireworksDriftWithTheirAgeAndSparksBounceOffTheBoard()
+        {
+            var halfSecondAgo = System.DateTime.Now - System.TimeSpan.FromMilliseconds(500);
+            var firework = new Firework();
+            firework.Initialise(null, Vector3.Zero, 0.000004f, 0.0001f, 0.00002f, Color.Red, Vector3.UnitX, -1);
+            firework.Born = halfSecondAgo;
+            firework.Update(new GameTime());
+            Assert.InRange(firework.WorldPosition.X, 0.4f, 0.9f);
+
+            var star = new Firework2D();
+            star.Initialise(null, Vector2.Zero, -2f, 0.00004f, 0.00002f, Color.Red, new Vector2(0, 0.1f));
+            star.Born = halfSecondAgo;
+            star.Update(new GameTime());
+            Assert.True(star.ScreenPosition.Y > 0);
+
+            // A spark moving into the board turns back once and keeps going back out.
+            var spark = new RomanCandle { WorldPosition = new Vector3(0, 10, 0), Velocity = new Vector3(0, 1, 0), RotationRate = 1f };
+            spark.Update(new GameTime());
+            spark.Update(new GameTime());
+            Assert.True(spark.Velocity.Y < 0);
+        }
+
+        [Fact]
         public void PocketsScoreOwnMenCreditTheOpponentAndPunishFouls()
         {
             using (var game = new GameDriver())

@@ -22,7 +22,7 @@ namespace Carrum.Tests
                 game.Frames(3);
                 Assert.Equal(MediaState.Playing, MediaPlayer.State);
                 int song = game.Get<int>("NextSong");
-                Assert.InRange(song, 1, 11);
+                Assert.InRange(song, 1, 12);
                 Assert.Equal(song, game.Get<int>("LastSong"));
 
                 foreach (string name in new[] { "RollingGreen", "Chalk Dust Short", "Theme One", "I Love Fishing", "Somewhere In Time", "Supa Sniper", "ThisIsTheOne", "Glide", "Flow", "The Cat", "Sand", "Isolar" })
