@@ -80,8 +80,9 @@ namespace Carrum.Tests
                 // Potting the last man of the other colour is a foul; the clock runs on through
                 // the next shot, as only the player's own colour ends the frame.
                 game.LayOut(new Vector3(-70, 0, 20));
-                game.Men.RemoveAll(m => m.Type == 2 && m != game.Men.FindLast(w => w.Type == 2));
-                game.Men.Find(m => m.Type == 2).Position = GameDriver.InPocket;
+                var white = game.Men.FindLast(m => m.Type == 2);
+                game.Men.RemoveAll(m => m.Type == 2 && m != white);
+                white.Position = GameDriver.InPocket;
                 game.Frames(2);
                 game.Shoot(3);
                 game.AnswerMessage();
