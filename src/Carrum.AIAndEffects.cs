@@ -270,7 +270,7 @@ namespace Carrum
                 {
                     if (AIPlayer.AIPlayerChoiceMade)
                     {
-                        AIPlayer.PlayerStatus = 0;
+                        AIPlayer.PlayerStatus = WaitForMen;
                         Pocketed = false;
                         // The direction runs from the striker toward the aim point. Speed is 200
                         // to 549, because Next(350) returns 0..349.

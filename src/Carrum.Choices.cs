@@ -361,7 +361,7 @@ namespace Carrum
                                     CurrentGame.CurrentFrameNumber = 0;
                                     CurrentGame.FirstBreak = 0;
                                     CurrentPlayer = 0;
-                                    Players[CurrentPlayer].PlayerStatus = 1;
+                                    Players[CurrentPlayer].PlayerStatus = PositioningStriker;
                                     Pocketed = false;
                                     PreviousGameConfig.GameMode = 1;
                                     TutorialSlides.CurrentSlide = 0;
@@ -376,7 +376,7 @@ namespace Carrum
                                     CurrentGame.CurrentFrameNumber = 0;
                                     CurrentGame.FirstBreak = 0;
                                     CurrentPlayer = 0;
-                                    Players[CurrentPlayer].PlayerStatus = 1;
+                                    Players[CurrentPlayer].PlayerStatus = PositioningStriker;
                                     Pocketed = false;
                                     PreviousGameConfig.GameMode = 2;
                                 }
@@ -388,7 +388,7 @@ namespace Carrum
                                     CurrentGame.CurrentFrameNumber = 0;
                                     CurrentGame.FirstBreak = 0;
                                     CurrentPlayer = 0;
-                                    Players[CurrentPlayer].PlayerStatus = 1;
+                                    Players[CurrentPlayer].PlayerStatus = PositioningStriker;
                                     Pocketed = false;
                                     PreviousGameConfig.GameMode = 3;
                                 }
@@ -406,7 +406,7 @@ namespace Carrum
                                     CurrentGame.CurrentFrameNumber = 0;
                                     CurrentGame.FirstBreak = 0;
                                     CurrentPlayer = 0;
-                                    Players[CurrentPlayer].PlayerStatus = 1;
+                                    Players[CurrentPlayer].PlayerStatus = PositioningStriker;
                                     Pocketed = false;
                                     PreviousGameConfig.GameMode = 4;
                                     Players.RemoveAt(1);
@@ -450,7 +450,7 @@ namespace Carrum
                                         CurrentGame.CurrentFrameNumber = 0;
                                         CurrentGame.FirstBreak = 0;
                                         CurrentPlayer = 0;
-                                        Players[CurrentPlayer].PlayerStatus = 1;
+                                        Players[CurrentPlayer].PlayerStatus = PositioningStriker;
                                         Pocketed = false;
                                         PreviousGameConfig.GameMode = 1;
                                         CurrentChoiceIndex = 0;
@@ -464,7 +464,7 @@ namespace Carrum
                                         CurrentGame.CurrentFrameNumber = 0;
                                         CurrentGame.FirstBreak = 0;
                                         CurrentPlayer = 0;
-                                        Players[CurrentPlayer].PlayerStatus = 1;
+                                        Players[CurrentPlayer].PlayerStatus = PositioningStriker;
                                         Pocketed = false;
                                         PreviousGameConfig.GameMode = 2;
                                         CurrentChoiceIndex = 0;
@@ -477,7 +477,7 @@ namespace Carrum
                                         CurrentGame.CurrentFrameNumber = 0;
                                         CurrentGame.FirstBreak = 0;
                                         CurrentPlayer = 0;
-                                        Players[CurrentPlayer].PlayerStatus = 1;
+                                        Players[CurrentPlayer].PlayerStatus = PositioningStriker;
                                         Pocketed = false;
                                         PreviousGameConfig.GameMode = 3;
                                         CurrentChoiceIndex = 0;
@@ -521,7 +521,7 @@ namespace Carrum
                                     // breaks again.
                                     CurrentPlayer = 0;
                                     ResetPlayer(CurrentPlayer);
-                                    Players[CurrentPlayer].PlayerStatus = 1;
+                                    Players[CurrentPlayer].PlayerStatus = PositioningStriker;
                                     Pocketed = false;
                                     MainMenuMode = false;
                                     MoveChoice = 0f;
@@ -718,7 +718,7 @@ namespace Carrum
                             }
 
                             CurrentPlayer = 0;
-                            Players[CurrentPlayer].PlayerStatus = 1;
+                            Players[CurrentPlayer].PlayerStatus = PositioningStriker;
                             Pocketed = false;
                             MainMenuMode = false;
                             // Marks the setup as resumable and saves which main menu it came from.

@@ -135,9 +135,9 @@ namespace Carrum
                         int Now  = Players[CurrentPlayer].TeamStatus;
                         Matrix CursorWorld = GameTable.World;
                         CursorWorld.Translation = Players[CurrentPlayer].AimPoint;
-                        // The aim marker shows only when PlayerStatus is 2 and the player's
+                        // The aim marker shows only when PlayerStatus is Aiming and the player's
                         // NetGameStatus is not 5.
-                        if (Players[CurrentPlayer].PlayerStatus == 2 && Players[CurrentPlayer].NetGameStatus != 5)
+                        if (Players[CurrentPlayer].PlayerStatus == Aiming && Players[CurrentPlayer].NetGameStatus != 5)
                         {
                             DrawModel(AimAid, CursorWorld);
                         }

@@ -556,7 +556,7 @@ namespace Carrum
             CurrentPlayer = CurrentGame.FirstBreak;//...and must stay player one.
             // Players must not be empty here, or the index throws.
             CameraRotation = new Vector2(Players[CurrentPlayer].DefaultCamRotation, 0.7f);
-            Players[CurrentPlayer].PlayerStatus = 1;
+            Players[CurrentPlayer].PlayerStatus = PositioningStriker;
             // The board is re-racked only after the current player and camera are set.
             ReRack();
             TitleMode = false;

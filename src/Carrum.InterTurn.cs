@@ -35,7 +35,7 @@ namespace Carrum
                 if (colouredMan != Players[curTeam].ManColour && colouredMan != 0)
                 {
                     Pocketed = false;
-                    Players[CurrentPlayer].PlayerStatus = -1;
+                    Players[CurrentPlayer].PlayerStatus = Inactive;
                 }
             }
             if (Players[curTeam].OwingFromFouls > 0 && Players[curTeam].Potted > 0)
@@ -57,7 +57,7 @@ namespace Carrum
             {
                 // Remote players keep the status their peer sent. Only local players are marked as
                 // continuing.
-                if (Players[CurrentPlayer].NetGameStatus != 5) Players[CurrentPlayer].PlayerStatus = 1;
+                if (Players[CurrentPlayer].NetGameStatus != 5) Players[CurrentPlayer].PlayerStatus = PositioningStriker;
 				if (PottedThisTurn.Count > 1 && !GameOptions.Pot2Men && Players[CurrentPlayer].NetGameStatus != 5)
 				{
 					GameOptions.Pot2Men = true;

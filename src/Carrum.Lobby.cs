@@ -298,7 +298,7 @@ namespace Carrum
 
                                 // CurrentPlayer is used as an index into Players and must be in
                                 // range here.
-                                Players[CurrentPlayer].PlayerStatus = 1;
+                                Players[CurrentPlayer].PlayerStatus = PositioningStriker;
                                 Pocketed = false;
 
                                 GameSession.StartGame();

@@ -126,13 +126,13 @@ namespace Carrum
                             {
                                 // The stick is negated and turned by the camera yaw so that
                                 // pushing up moves the aim away from the viewer whatever the
-                                // camera angle; the same vector moves the striker in status 1.
+                                // camera angle; the same vector moves the striker in PositioningStriker.
                                 Vector2 pos = -currentGamePadState.ThumbSticks.Left;
                                 Matrix rotation = Matrix.CreateRotationZ(CameraRotation.X * -1);
                                 pos = Vector2.TransformNormal(pos, rotation);
                                 pos = Vector2.Transform(pos, Camera.Projection);
 
-                                if (PlayerStrikerIndex != -1 && MenMoving == false && CurrPlayer.PlayerStatus == 2)
+                                if (PlayerStrikerIndex != -1 && MenMoving == false && CurrPlayer.PlayerStatus == Aiming)
                                 {
 
                                     if (CurrentGame.TurnNumber < 2)
@@ -177,15 +177,15 @@ namespace Carrum
                                         if (CurrPlayer.AimPoint.Z > 175 / ScaleFactor) CurrPlayer.AimPoint.Z = 175 / ScaleFactor;
                                     }
                                     // Direction runs from the striker toward the aim point; it is
-                                    // only updated while aiming (status 2), and keeps its last
+                                    // only updated while Aiming, and keeps its last
                                     // value in the other phases.
                                     CurrPlayer.InitDirection = -(CarrumMen[PlayerStrikerIndex].Position - CurrPlayer.AimPoint);
 
                                     // B steps back from aiming to positioning; networked games
                                     // send the new state to the other side on every phase change.
-                                    if (currentGamePadState.Buttons.B == ButtonState.Released && lastGamePadState.Buttons.B == ButtonState.Pressed && InfoWindow == false && CurrPlayer.PlayerStatus == 2)
+                                    if (currentGamePadState.Buttons.B == ButtonState.Released && lastGamePadState.Buttons.B == ButtonState.Pressed && InfoWindow == false && CurrPlayer.PlayerStatus == Aiming)
                                     {
-                                        CurrPlayer.PlayerStatus = 1;
+                                        CurrPlayer.PlayerStatus = PositioningStriker;
                                         if (CurrPlayer.NetGameStatus != 0) SendGameState();
                                     }
                                 }
@@ -195,7 +195,7 @@ namespace Carrum
                                 // not give a unit vector.
                                 CurrPlayer.InitDirection.Normalize();
                                 CurrPlayer.InitVelocity = CurrPlayer.InitDirection * Power;
-                                if (CurrPlayer.PlayerStatus == 1 && InfoWindow == false)
+                                if (CurrPlayer.PlayerStatus == PositioningStriker && InfoWindow == false)
                                 {
                                     HandleStrikerPosition(CurrPlayer, pos);
                                     if (CurrentGame.TurnNumber == 2 && Players[CurrentPlayer].Potted == 0)
@@ -265,25 +265,25 @@ namespace Carrum
                                         }
                                     }
                                 }
-                                if (CurrPlayer.PlayerStatus == 4 && InfoWindow == false)
+                                if (CurrPlayer.PlayerStatus == HittingStriker && InfoWindow == false)
                                 {
-                                    // Status 4 is set by the A release handler below, so the shot
+                                    // HittingStriker is set by the A release handler below, so the shot
                                     // is applied one frame after release, once InitVelocity has
                                     // been recomputed from the new Power.
                                     CarrumMen[PlayerStrikerIndex].Velocity = CurrPlayer.InitVelocity;
-                                    CurrPlayer.PlayerStatus = 0;
+                                    CurrPlayer.PlayerStatus = WaitForMen;
                                     if (CurrPlayer.NetGameStatus != 0) SendGameState();
                                 }
                                 // A press (not release) starts the power charge, so the same hold
                                 // ends in the release handler below that fires the shot.
-                                if (currentGamePadState.Buttons.A == ButtonState.Pressed && lastGamePadState.Buttons.A == ButtonState.Released && CurrPlayer.PlayerStatus == 2 && InfoWindow == false)
+                                if (currentGamePadState.Buttons.A == ButtonState.Pressed && lastGamePadState.Buttons.A == ButtonState.Released && CurrPlayer.PlayerStatus == Aiming && InfoWindow == false)
                                 {
-                                    CurrPlayer.PlayerStatus = 3;
+                                    CurrPlayer.PlayerStatus = SettingPower;
                                     StartPower = DateTime.Now;
                                     if (CurrPlayer.NetGameStatus != 0) SendGameState();
                                 }
 
-                                if (CurrPlayer.PlayerStatus == 3)
+                                if (CurrPlayer.PlayerStatus == SettingPower)
                                 {
                                     if (CurrentGame.TurnNumber == 0)
                                     {
@@ -308,7 +308,7 @@ namespace Carrum
                                 // Outside the charging phase the meter drains 10 per frame; it can
                                 // end slightly below zero, since it is only tested for being above
                                 // zero.
-                                if (CurrPlayer.PlayerStatus != 3)
+                                if (CurrPlayer.PlayerStatus != SettingPower)
                                 {
                                     if (PowerMeter > 0)
                                     {
@@ -316,7 +316,7 @@ namespace Carrum
                                     }
                                 }
 
-                                if (currentGamePadState.Buttons.A == ButtonState.Released && lastGamePadState.Buttons.A == ButtonState.Pressed && CurrPlayer.PlayerStatus == 3 && InfoWindow == false)
+                                if (currentGamePadState.Buttons.A == ButtonState.Released && lastGamePadState.Buttons.A == ButtonState.Pressed && CurrPlayer.PlayerStatus == SettingPower && InfoWindow == false)
                                 {
                                     PowerTime = DateTime.Now - StartPower;
                                     // Uses the same ms sum as the meter, divided by three times
@@ -324,10 +324,10 @@ namespace Carrum
                                     // 1, holding 1.2 s gives 1200 / 3 = 400, the cap.
                                     Power = (float)Math.Min((PowerTime.Milliseconds + PowerTime.Seconds * 1000) / (ScaleFactor * 3), 400);
                                     Pocketed = false;
-                                    CurrPlayer.PlayerStatus = 4;
+                                    CurrPlayer.PlayerStatus = HittingStriker;
                                     if (CurrPlayer.NetGameStatus != 0) SendGameState();
                                     // The snapshot is taken at release, before the striker gets
-                                    // its velocity on the next frame (status 4), so ReplayMen
+                                    // its velocity on the next frame (HittingStriker), so ReplayMen
                                     // holds the board as it stood just before the shot.
                                     ReplayMen.Clear();
                                     foreach (CarrumMan men in CarrumMen)
@@ -360,9 +360,9 @@ namespace Carrum
                                 }
 
                                 //Continue from positioning to aiming
-                                if (currentGamePadState.Buttons.A == ButtonState.Released && lastGamePadState.Buttons.A == ButtonState.Pressed && CurrPlayer.PlayerStatus == 1 && InfoWindow == false)
+                                if (currentGamePadState.Buttons.A == ButtonState.Released && lastGamePadState.Buttons.A == ButtonState.Pressed && CurrPlayer.PlayerStatus == PositioningStriker && InfoWindow == false)
                                 {
-                                    CurrPlayer.PlayerStatus = 2;
+                                    CurrPlayer.PlayerStatus = Aiming;
                                     if (CurrPlayer.NetGameStatus != 0) SendGameState();
                                 }
                             }                            
@@ -587,7 +587,7 @@ namespace Carrum
             }
             if (InReplayMode != true)
             {
-                if (Players[CurrentPlayer].PlayerStatus == 1)
+                if (Players[CurrentPlayer].PlayerStatus == PositioningStriker)
                 {
                     AButton = Content.Load<Texture2D>(@"Sprites\AContinue");
                     BButton = BlankTexture;
@@ -598,14 +598,14 @@ namespace Carrum
                     LStick = Content.Load<Texture2D>(@"Sprites\PositionStriker");
                     RStick = Content.Load<Texture2D>(@"Sprites\MoveCamera");
                 }
-                if (Players[CurrentPlayer].PlayerStatus == 2)
+                if (Players[CurrentPlayer].PlayerStatus == Aiming)
                 {
                     AButton = Content.Load<Texture2D>(@"Sprites\APower");
                     BButton = Content.Load<Texture2D>(@"Sprites\BReposition");
                     LStick = Content.Load<Texture2D>(@"Sprites\Aim");
                     RStick = Content.Load<Texture2D>(@"Sprites\MoveCamera");
                 }
-                if (Players[CurrentPlayer].PlayerStatus == 3)
+                if (Players[CurrentPlayer].PlayerStatus == SettingPower)
                 {
                     AButton = Content.Load<Texture2D>(@"Sprites\Fire");
                     BButton = BlankTexture;

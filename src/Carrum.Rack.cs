@@ -264,7 +264,7 @@ namespace Carrum
             PlayerStrikerIndex = CarrumMen.IndexOf(striker);
 
             CameraRotation = new Vector2(Players[CurrentPlayer].DefaultCamRotation, .7f);
-            Players[CurrentPlayer].PlayerStatus = 1;
+            Players[CurrentPlayer].PlayerStatus = PositioningStriker;
 
             // for an AI player, move the striker to random positions in the baseline
             // until one is found where it collides with no other piece

@@ -373,7 +373,7 @@ namespace Carrum
 
                         //Do Player Controls
                         PlayerControl(Players[CurrentPlayer]);
-                        if (Players[CurrentPlayer].PlayerStatus < 1)
+                        if (Players[CurrentPlayer].PlayerStatus < PositioningStriker)
                         {
                             HandlePockets();
 
@@ -396,7 +396,7 @@ namespace Carrum
                             if (SetVelocity > 0.000f)
                             {
                                 MenMoving = true;
-                                Players[CurrentPlayer].PlayerStatus = 0;
+                                Players[CurrentPlayer].PlayerStatus = WaitForMen;
                             }
                             //Apply Rules
 
@@ -445,7 +445,7 @@ namespace Carrum
                         }
 
                         //initialise player game status after a foul
-                        if (Players[CurrentPlayer].PlayerStatus == 0)
+                        if (Players[CurrentPlayer].PlayerStatus == WaitForMen)
                         {
                             // While a shot is moving, PowerMeter drops by 10 each frame for as
                             // long as Power is above zero.
@@ -537,7 +537,7 @@ namespace Carrum
                         if (sp > 0.000f)
                         {
                             MenMoving = true;
-                            Players[CurrentPlayer].PlayerStatus = 0;
+                            Players[CurrentPlayer].PlayerStatus = WaitForMen;
                         }
                         //Apply Rules
 
@@ -559,7 +559,7 @@ namespace Carrum
                         // Board state is sent every frame while a shot is in motion in a networked
                         // game, but not in offline games (status 0) or when this side is only
                         // receiving (status 5).
-                        if (Players[CurrentPlayer].PlayerStatus == 0
+                        if (Players[CurrentPlayer].PlayerStatus == WaitForMen
                             && Players[CurrentPlayer].NetGameStatus != 0
                             && Players[CurrentPlayer].NetGameStatus != 5)
                         {
