@@ -228,7 +228,7 @@ namespace Carrum
                 }
 
                 // lobby start game button pressed
-                if (CurrentGame.NetStatus == (int)Network.Host || CurrentGame.NetStatus == (int)Network.Guest)
+                if (CurrentGame.NetStatus == (int)Network.Host || CurrentGame.NetStatus == (int)Network.LIVEHost)
                 {
                     // The host's own ready flag is ignored. Everyone counts as ready only when
                     // every non-host gamer is ready and the session is full.

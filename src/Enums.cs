@@ -19,7 +19,7 @@ namespace Carrum
     /// Values of GameMode.NetStatus: 0 local, 1 hosting a system link game, 2 joining one, 3
     /// hosting a LIVE game, 4 joining one.
     /// </summary>
-    public enum Network { None, Host, LAN, Guest, LIVE }
+    public enum Network { None, Host, LAN, LIVEHost, LIVE }
 
     /// <summary>
     /// Slots of the NetworkSessionProperties that hosts and searches share.
