@@ -219,7 +219,7 @@ namespace Carrum
             Counters[1] = Content.Load<Texture2D>(@"Sprites\White Counter");
             Counters[2] = Content.Load<Texture2D>(@"Sprites\Black Counter");
 
-            GameTable.Initalize();
+            GameTable.Initialize();
             GameTable.Position = new Vector3(0.0f, 6, 0.0f);
             GameTable.Board = Content.Load<Model>(@"Models\Board");
             // ShowEnvironment is set to true above, so the frame model is always loaded here. If

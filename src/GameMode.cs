@@ -21,8 +21,8 @@ namespace Carrum
         public int WinningPlayer;                       // Which player last won    
         public Boolean GameIsFinished;                  // Self-Explanatory
         /// <summary>
-        /// These codes differ from Player.NetGameStatus (0 local, 1 host, 2 client), so values
-        /// cannot be copied between the two.
+        /// 0 local, 1 hosting a system link game, 2 joining one, 3 hosting a LIVE game, 4 joining
+        /// one. Player.NetGameStatus copies it for seats played here.
         /// </summary>
         public int NetStatus;                           // 0 = local, 1 = online, 3 = spectator
         public int Players;                             // Serves as singleplayer only, or session only

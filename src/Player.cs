@@ -133,8 +133,8 @@ namespace Carrum
         public int SignInStatus;                // Any xbox LIVE player that is not a guest is signed in
         public GamerProfile Profile;            // If they are signed in, details about them stored here if available
         public string Tag;                      // Name to appear in scoreboard. No control over string size, however GT is max 16 chars so should be fine
-        public int NetGameStatus;               // 0 local, 1 host, 2 client
+        public int NetGameStatus;               // GameMode.NetStatus for a seat played here, 5 for one played on another machine
         public Boolean IsNetGameReady;          // Only relevant to host, whether all net players are ready
-        public int PlayerStatus;                // 0 Alive, 1 For elimination, 2 Out completely
+        public int PlayerStatus;                // Turn state: Carrum.Inactive, or Carrum.WaitForMen to Carrum.HittingStriker
     }
 }

@@ -18,7 +18,7 @@ namespace Carrum
         /// Up is Vector3.Down while Right and Forward are unchanged, so World flips the Y axis of
         /// Board and Frame.
         /// </summary>
-        public void Initalize()
+        public void Initialize()
         {
             this.Position =         Vector3.Zero;
             this.Up =               Vector3.Down;
