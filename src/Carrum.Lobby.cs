@@ -314,7 +314,7 @@ namespace Carrum
                 {
                     // Guests see the guest control strip, and the invite is offered only while the
                     // session has free slots.
-                    Lobby.ButtonStrip = Lobby.ButtonStrip = Content.Load<Texture2D>("Sprites\\MasBox\\LobbyGuestControls");
+                    Lobby.ButtonStrip = Content.Load<Texture2D>("Sprites\\MasBox\\LobbyGuestControls");
                     if (currentGamePadState.Buttons.X == ButtonState.Released
                         && lastGamePadState.Buttons.X == ButtonState.Pressed
                         && GameSession.AllGamers.Count < GameSession.MaxGamers)
