@@ -356,7 +356,7 @@ namespace Carrum
                                         {
                                             // Fade runs from 0 to 1 and is scaled to the alpha
                                             // byte. For example, 0.5 gives 127.
-                                            spriteBatch.Draw(TutorialSlides.Slide[TutorialSlides.CurrentSlide], TutorialSlides.DisplayPosition[TutorialSlides.CurrentSlide], new Color(Color.White, (byte)((float)TutorialSlides.Fade * 255f)));
+                                            spriteBatch.Draw(TutorialSlides.Slide[TutorialSlides.CurrentSlide], TutorialSlides.DisplayPosition[TutorialSlides.CurrentSlide], new Color(Color.White, (byte)(TutorialSlides.Fade * 255f)));
                                         }
                                         spriteBatch.End();
                                     }
@@ -377,16 +377,16 @@ namespace Carrum
                             // The zoomer is scaled by CurrentZoom and centred on the viewport. For
                             // example, a 200-pixel-wide sprite at zoom 1.5 is 300 pixels wide with
                             // its left edge at Width/2 − 150.
-                            Rectangle PBF = new Rectangle(0, 0, (int)((float)FoulZoomer.Sprite.Width * (float)FoulZoomer.CurrentZoom), (int)((float)FoulZoomer.Sprite.Height * (float)FoulZoomer.CurrentZoom));
-                            PBF.X = (int)((float)(GraphicsDevice.Viewport.Width / 2) - ((float)FoulZoomer.Sprite.Width) * (float)FoulZoomer.CurrentZoom / 2f);
-                            PBF.Y = (int)((float)(GraphicsDevice.Viewport.Height / 2) - ((float)FoulZoomer.Sprite.Height) * (float)FoulZoomer.CurrentZoom / 2f);
+                            Rectangle PBF = new Rectangle(0, 0, (int)((float)FoulZoomer.Sprite.Width * FoulZoomer.CurrentZoom), (int)((float)FoulZoomer.Sprite.Height * FoulZoomer.CurrentZoom));
+                            PBF.X = (int)((float)(GraphicsDevice.Viewport.Width / 2) - ((float)FoulZoomer.Sprite.Width) * FoulZoomer.CurrentZoom / 2f);
+                            PBF.Y = (int)((float)(GraphicsDevice.Viewport.Height / 2) - ((float)FoulZoomer.Sprite.Height) * FoulZoomer.CurrentZoom / 2f);
                             spriteBatch.Draw(FoulZoomer.Sprite, PBF, null, new Color(1f, 1f, 1f, FoulZoomer.CurrentFade));
                         }
                         if (PotZoomer.Active == true)
                         {
-                            Rectangle PBF = new Rectangle(0, 0, (int)((float)PotZoomer.Sprite.Width * (float)PotZoomer.CurrentZoom), (int)((float)PotZoomer.Sprite.Height * (float)PotZoomer.CurrentZoom));
-                            PBF.X = (int)((float)(GraphicsDevice.Viewport.Width / 2) - ((float)PotZoomer.Sprite.Width) * (float)PotZoomer.CurrentZoom / 2f);
-                            PBF.Y = (int)((float)(GraphicsDevice.Viewport.Height / 2) - ((float)PotZoomer.Sprite.Height) * (float)PotZoomer.CurrentZoom / 2f);
+                            Rectangle PBF = new Rectangle(0, 0, (int)((float)PotZoomer.Sprite.Width * PotZoomer.CurrentZoom), (int)((float)PotZoomer.Sprite.Height * PotZoomer.CurrentZoom));
+                            PBF.X = (int)((float)(GraphicsDevice.Viewport.Width / 2) - ((float)PotZoomer.Sprite.Width) * PotZoomer.CurrentZoom / 2f);
+                            PBF.Y = (int)((float)(GraphicsDevice.Viewport.Height / 2) - ((float)PotZoomer.Sprite.Height) * PotZoomer.CurrentZoom / 2f);
                             spriteBatch.Draw(PotZoomer.Sprite, PBF, null, new Color(1f, 1f, 1f, PotZoomer.CurrentFade));
                         }
                         spriteBatch.End();
